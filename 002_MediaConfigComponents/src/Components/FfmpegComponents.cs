@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using MediaConfigComponents.Entities;
+
+namespace MediaConfigComponents.Components;
+
+/// <summary>
+/// Builds argument fragments for the encoder command line.
+/// </summary>
+public class FfmpegComponents
+{
+    /// <summary>
+    /// One " -map 0:N" per stream, in list order; an empty list gives an empty string.
+    /// </summary>
+    public static string GenerateStreamSelector(List<MediaStreamData> streams)
+    {
+        string selector = string.Empty;
+        foreach (var stream in streams)
+        {
+            selector += GenerateStreamSelector(stream.Index);
+        }
+
+        return selector;
+    }
+
+    public static string GenerateStreamSelector(int streamIndex) 
+    {
+        return $" -map 0:{streamIndex}";
+    }
+
+    /// <summary>
+    /// "ac3" also fixes the audio bitrate at 640k; any other format is passed through unchanged.
+    /// </summary>
+    public static string GenerateConvertion(string format)
+    {
+        string selector = string.Empty;
+        if (format == "ac3")
+        {
+            selector += " ac3 -b:a 640k";
+        }
+        else
+        {
+            selector += $" {format}";
+        }
+
+        return selector;
+    }
+
+    /// <summary>
+    /// Reads the container list; rows start after the first line that contains " --".
+    /// </summary>
+    public static List<ContainerData> ParseContainers(string str)
+    {
+        var lines = Regex.Split(str, "\r\n|\r|\n");
+        var x = 0;
+        while (!lines[x].Contains(" --"))
+        {
+            x++;
+            // A list without a separator line throws here instead of running past the end.
+            if (x == lines.Length)
+            {
+                throw new ApplicationException("Failed to read containers data.");
+            }
+        }
+
+        var result = new List<ContainerData>();
+        for (var i = x + 1; i < lines.Length; i++)
+        {
+            var line = lines[i];
+            if (!String.IsNullOrEmpty(line))
+            {
+                // The first three columns are the flag field; the name runs up to the next space.
+                var index = 3;
+                var containerData = line.Substring(0, index).Trim();
+                line = line.Substring(index + 1).Trim();
+
+                index = line.IndexOf(' ');
+                // A row with a name but no description has no space, so IndexOf returns -1 and
+                // Substring throws.
+                var container = line.Substring(0, index).Trim();
+                line = line.Substring(index + 1).Trim();
+
+                var description = line.Trim();
+
+                var decoding = ParseContainerDecoding(containerData);
+                var encoding = ParseContainerEncoding(containerData);
+
+                result.Add(new ContainerData(container, description, decoding, encoding));
+            }
+        }
+
+        return result;
+    }
+
+    /// <summary>
+    /// Flags are searched anywhere in the flag field instead of at a fixed column.
+    /// </summary>
+    static bool ParseContainerDecoding(string containerData)
+    {
+        return containerData.Contains('D');
+    }
+
+    static bool ParseContainerEncoding(string containerData)
+    {
+        return containerData.Contains('E');
+    }
+
+    /// <summary>
+    /// The separator must equal " -------" exactly, including the leading space.
+    /// </summary>
+    public static List<CodecData> ParseCodecs(string str)
+    {
+        var lines = Regex.Split(str, "\r\n|\r|\n");
+        var x = 0;
+        while (lines[x] != " -------")
+        {
+            x++;
+            if (x == lines.Length)
+            {
+                throw new ApplicationException("Failed to read codecs data.");
+            }
+        }
+
+        var result = new List<CodecData>();
+        for (var i = x + 1; i < lines.Length; i++)
+        {
+            // Rows are trimmed, so the first token is the flag field whatever its width.
+            var line = lines[i].Trim();
+            if (!String.IsNullOrEmpty(line))
+            {
+                var index = line.IndexOf(' ');
+                var codecData = line.Substring(0, index).Trim();
+                line = line.Substring(index + 1).Trim();
+
+                index = line.IndexOf(' ');
+                var codec = line.Substring(0, index).Trim();
+                line = line.Substring(index + 1).Trim();
+
+                var description = line.Trim();
+
+                var type = ParseCodecType(codecData);
+                var decoding = ParseCodecDecoding(codecData);
+                var encoding = ParseCodecEncoding(codecData);
+
+                result.Add(new CodecData(type, codec, description, decoding, encoding));
+            }
+        }
+
+        return result;
+    }
+
+    /// <summary>
+    /// The third flag character gives the type; anything other than V, A or S maps to Mjpeg.
+    /// </summary>
+    static MediaType ParseCodecType(string codecData)
+    {
+        var str = codecData.Substring(2, 1);
+        if (str == "V")
+        {
+            return MediaType.Video;
+        }
+        if (str == "A")
+        {
+            return MediaType.Audio;
+        }
+        if (str == "S")
+        {
+            return MediaType.Subtitle;
+        }
+        else
+        {
+            return MediaType.Mjpeg;
+        }
+    }
+
+    /// <summary>
+    /// The first flag character is D for decoding and the second is E for encoding.
+    /// </summary>
+    static bool ParseCodecDecoding(string codecData)
+    {
+        return codecData.Substring(0, 1) == "D";
+    }
+
+    static bool ParseCodecEncoding(string codecData)
+    {
+        return codecData.Substring(1, 1) == "E";
+    }
+}

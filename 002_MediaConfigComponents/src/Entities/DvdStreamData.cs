@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
+
+namespace MediaConfigComponents.Entities;
+
+/// <summary>
+/// Stream whose codec_type is "data"; it adds nothing to the base class.
+/// </summary>
+internal class DvdStreamData : MediaStreamData
+{
+    public DvdStreamData(int index, string codec, string bitRate, List<MediaTagData> tags, JToken info)
+        : base(MediaType.DvdData, index, codec, bitRate, tags, info) {}
+}

@@ -1,0 +1,50 @@
+using System.ComponentModel;
+using System.Windows.Forms;
+
+namespace WinControls.Controls
+{
+    public partial class ComboboxControl
+    {
+        private System.Windows.Forms.PictureBox pictureBox1;
+        private WinControls.Controls.ComboLabelControl userControl11;
+
+        private void InitializeComponent()
+        {
+            pictureBox1 = new PictureBox();
+            userControl11 = new WinControls.Controls.ComboLabelControl();
+            ((System.ComponentModel.ISupportInitialize)(pictureBox1)).BeginInit();
+            SuspendLayout();
+            // 
+            // pictureBox1
+            // 
+            pictureBox1.Anchor = AnchorStyles.Top | AnchorStyles.Right;
+            pictureBox1.Image = Properties.Resources.down;
+            pictureBox1.Location = new System.Drawing.Point(242, 11);
+            pictureBox1.Name = "pictureBox1";
+            pictureBox1.Size = new System.Drawing.Size(10, 7);
+            pictureBox1.SizeMode = PictureBoxSizeMode.AutoSize;
+            pictureBox1.TabIndex = 4;
+            pictureBox1.TabStop = false;
+            // 
+            // userControl11
+            // 
+            userControl11.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            userControl11.Location = new System.Drawing.Point(0, 0);
+            userControl11.Name = "userControl11";
+            userControl11.Size = new System.Drawing.Size(262, 28);
+            userControl11.TabIndex = 5;
+            // 
+            // ComboboxControl
+            // 
+            AutoScaleDimensions = new System.Drawing.SizeF(7F, 15F);
+            AutoScaleMode = AutoScaleMode.Font;
+            Controls.Add(pictureBox1);
+            Controls.Add(userControl11);
+            Name = "ComboboxControl";
+            Size = new System.Drawing.Size(262, 28);
+            ((System.ComponentModel.ISupportInitialize)(pictureBox1)).EndInit();
+            ResumeLayout(false);
+            PerformLayout();
+        }
+    }
+}
