@@ -70,4 +70,18 @@ public static class MediaDataComponents
 
         return result;
     }
+
+    /// <summary>
+    /// Builds each entry of the probe's "streams" array into its typed stream.
+    /// </summary>
+    public static List<MediaStreamData> GetStreams(JToken data)
+    {
+        var result = new List<MediaStreamData>();
+        foreach (var stream in data["streams"])
+        {
+            result.Add(MediaStreamData.Deserialize(stream));
+        }
+
+        return result;
+    }
 }

@@ -21,6 +21,18 @@ namespace WinControls.Components
             }
         }
 
+        /// <summary>
+        /// Application-wide event ids, fired on the default scope.
+        /// </summary>
+        public enum Events
+        {
+            ProcessExecution = 1,
+            ProcessExecutionCompleted = 2,
+            FFmpegVersionRetrievedEvent = 3,
+            MediaFileLoadedEvent = 4,
+            CloseFormEvent = (int)UiFormEvents.CloseForm
+        }
+
         private static readonly EventBroker _instance = new EventBroker();
 
         private readonly Dictionary<EventKey, Action<EventArgsBase>> _callbacks;

@@ -62,8 +62,8 @@ public class AlignedLabelsControl : BaseControl
         tableLayoutPanel1.Margin = new Padding(0);
         tableLayoutPanel1.Name = "tableLayoutPanel1";
         tableLayoutPanel1.RowCount = 1;
-        tableLayoutPanel1.RowStyles.Add(new RowStyle());
-        tableLayoutPanel1.RowStyles.Add(new RowStyle(SizeType.Absolute, 13F));
+        tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle());
+        tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle(SizeType.Absolute, 13F));
         tableLayoutPanel1.Size = new Size(77, 13);
         tableLayoutPanel1.TabIndex = 1;
         // 

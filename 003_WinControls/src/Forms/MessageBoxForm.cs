@@ -92,8 +92,9 @@ public class MessageBoxForm : BaseForm
                 messageBoxWebControl1.Location = new System.Drawing.Point(messageBoxWebControl1.Location.X + 50, messageBoxWebControl1.Location.Y);
                 pictureBox1.Image = Resources.Exception;
                 break;
-            // Confirmation reuses the error image.
+            // Confirmation and Warning reuse the error image.
             case MessageBoxIcons.Confirmation:
+            case MessageBoxIcons.Warning:
                 pictureBox1.Image = Resources.error;
                 break;
             case MessageBoxIcons.Question:

@@ -18,6 +18,8 @@ namespace WinControls.Forms
 
         Question = 4,
 
-        Info = 5
+        Info = 5,
+
+        Warning = 6
     }
 }

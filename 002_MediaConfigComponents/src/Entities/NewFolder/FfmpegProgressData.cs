@@ -142,7 +142,7 @@ public class FfmpegProgressData
 
     bool IsNumeric(char c)
     {
-        return (char.IsBetween(c, '0', '9') || c == '.' || c == '-' || char.IsWhiteSpace(c));
+        return ((c >= '0' && c <= '9') || c == '.' || c == '-' || char.IsWhiteSpace(c));
     }
 
     public static int? ParseInt(string value)

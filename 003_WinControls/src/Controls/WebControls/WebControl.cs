@@ -89,7 +89,7 @@ namespace WinControls.Controls.WebControls
         /// Without a body the function would not exist yet, so the call is stored and replayed by
         /// DocumentCompleted.
         /// </summary>
-        public void InvokeScript(string functionName, object[] arguments)
+        public void InvokeScript(string functionName, params object[] arguments)
         {
             if(WebBrowser.Document != null && WebBrowser.Document.Body != null)
                 WebBrowser.Document.InvokeScript(functionName, arguments);

@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace WinControls.Controls
+{
+    /// <summary>
+    /// Drop-down list of items with ids. SelectedIndexChanged is raised only when the user picks an
+    /// item, not when the list is filled or SetSelected is called.
+    /// </summary>
+    public class DropdownControl : BaseControl
+    {
+        public class SelectorItem
+        {
+            public object Id { get; private set; }
+            public string Text { get; private set; }
+
+            public SelectorItem(object id, string text)
+            {
+                Id = id;
+                Text = text;
+            }
+
+            public override string ToString()
+            {
+                return Text;
+            }
+        }
+
+        private readonly ComboBox _comboBox;
+
+        public event EventHandler SelectedIndexChanged;
+
+        /// <summary>
+        /// When true, LoadData selects the first item.
+        /// </summary>
+        public bool AutoSelect { get; set; }
+
+        public bool ReadOnly
+        {
+            get => !_comboBox.Enabled;
+            set => _comboBox.Enabled = !value;
+        }
+
+        public SelectorItem SelectedItem => (SelectorItem)_comboBox.SelectedItem;
+
+        public DropdownControl()
+        {
+            _comboBox = new ComboBox { Dock = DockStyle.Fill, DropDownStyle = ComboBoxStyle.DropDownList };
+            _comboBox.SelectionChangeCommitted += (_, e) => SelectedIndexChanged?.Invoke(this, e);
+            Controls.Add(_comboBox);
+        }
+
+        public void LoadData(IEnumerable<SelectorItem> items)
+        {
+            _comboBox.Items.Clear();
+            _comboBox.Items.AddRange(items.ToArray());
+            if (AutoSelect && _comboBox.Items.Count > 0)
+            {
+                _comboBox.SelectedIndex = 0;
+            }
+        }
+
+        public void SetSelected(object id)
+        {
+            _comboBox.SelectedItem = _comboBox.Items.Cast<SelectorItem>().FirstOrDefault(item => item.Id.Equals(id));
+        }
+    }
+}

@@ -1,0 +1,256 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using WinControls.Components;
+
+namespace WinControls.Controls
+{
+    /// <summary>
+    /// BaseGrid addressed by ids: each column is named after its numeric id, and each row keeps
+    /// its RowData in the row Tag, so rows are found by RowData.Id whatever their position.
+    /// </summary>
+    public abstract class GridWrapper : BaseGrid
+    {
+        private readonly Dictionary<int, ColumnData> _columns;
+
+        public event EventHandler DeletePressEvent;
+        public event EventHandler<EventArgsBase> ClickEvent;
+
+        protected GridWrapper()
+        {
+            _columns = new Dictionary<int, ColumnData>();
+            _grid.CellClick += OnCellClick;
+            _grid.CellMouseDown += OnCellMouseDown;
+            // A check box cell is committed at once, so CellValueChanged follows each click.
+            _grid.CurrentCellDirtyStateChanged += OnCurrentCellDirtyStateChanged;
+        }
+
+        /// <summary>
+        /// Columns are added in list order; only Checkbox cells can be changed by the user.
+        /// </summary>
+        public void CreateColumns(List<ColumnData> columns)
+        {
+            foreach (var data in columns)
+            {
+                _columns[data.Id] = data;
+            }
+
+            CreateColumns(columns.Select(CreateColumn).ToArray());
+        }
+
+        public void SetColumnVisible(int columnId, bool visible)
+        {
+            SetColumnVisible(columnId.ToString(), visible);
+        }
+
+        public void AddRow(RowData row)
+        {
+            AddRow(GetCells(row), row, GetStyle(row.Style));
+        }
+
+        public void InsertRowBefore(int id, RowData row)
+        {
+            InsertRow(GetRowIndex(id), GetCells(row), row, GetStyle(row.Style));
+        }
+
+        public void InsertRowAfter(int id, RowData row)
+        {
+            InsertRow(GetRowIndex(id) + 1, GetCells(row), row, GetStyle(row.Style));
+        }
+
+        public void UpdateRow(RowData row)
+        {
+            UpdateRow(GetRowIndex(row.Id), GetCells(row), row, GetStyle(row.Style));
+        }
+
+        public new void DeleteRow(int id)
+        {
+            base.DeleteRow(GetRowIndex(id));
+        }
+
+        public void UpdateCell(int id, CellData cell)
+        {
+            UpdateRow(GetRowIndex(id), new[] { GetCell(cell) }, GetRow(id));
+        }
+
+        public object GetCellValue(int id, int columnId)
+        {
+            return _grid.Rows[GetRowIndex(id)].Cells[columnId.ToString()].Value;
+        }
+
+        public void SetCellValue(int id, int columnId, object value)
+        {
+            _grid.Rows[GetRowIndex(id)].Cells[columnId.ToString()].Value = value;
+        }
+
+        public RowData GetRow(int id)
+        {
+            return (RowData)GetRowData(GetRowIndex(id));
+        }
+
+        /// <summary>
+        /// Row ids in display order.
+        /// </summary>
+        public List<int> RowIds => _grid.Rows.Cast<DataGridViewRow>().Select(row => ((RowData)row.Tag).Id).ToList();
+
+        public int? SelectedId => SelectedRowIndex == -1 ? null : ((RowData)GetRowData(SelectedRowIndex)).Id;
+
+        public void SetRowSelected(int id)
+        {
+            SetIndex(GetRowIndex(id));
+        }
+
+        protected virtual List<ContextMenuItem> OnContextMenu(int rowId)
+        {
+            return new List<ContextMenuItem>();
+        }
+
+        protected virtual List<ContextMenuItem> OnColumnContextMenu(int columnId)
+        {
+            return new List<ContextMenuItem>();
+        }
+
+        protected override void OnDeletePress(object sender, EventArgs e)
+        {
+            DeletePressEvent?.Invoke(this, e);
+        }
+
+        private int GetRowIndex(int id)
+        {
+            foreach (DataGridViewRow row in _grid.Rows)
+            {
+                if (((RowData)row.Tag).Id == id)
+                {
+                    return row.Index;
+                }
+            }
+
+            throw new ApplicationException($"Row {id} not found");
+        }
+
+        private DataGridViewColumn CreateColumn(ColumnData data)
+        {
+            DataGridViewColumn column;
+            if (data.Type == ColumnTypes.Checkbox)
+            {
+                column = new DataGridViewCheckBoxColumn();
+            }
+            else if (data.Type == ColumnTypes.Image)
+            {
+                // An empty image cell shows nothing rather than the "missing image" cross.
+                column = new DataGridViewImageColumn();
+                column.DefaultCellStyle.NullValue = null;
+            }
+            else
+            {
+                column = new DataGridViewTextBoxColumn();
+            }
+
+            column.Name = data.Id.ToString();
+            column.HeaderText = data.Header;
+            column.Width = data.Width;
+            column.SortMode = DataGridViewColumnSortMode.NotSortable;
+            column.AutoSizeMode = data.Fill ? DataGridViewAutoSizeColumnMode.Fill : DataGridViewAutoSizeColumnMode.None;
+            return column;
+        }
+
+        private GridCellData[] GetCells(RowData row)
+        {
+            return row.Cells.Select(GetCell).ToArray();
+        }
+
+        private GridCellData GetCell(CellData cell)
+        {
+            var readOnly = _columns[cell.ColumnId].Type != ColumnTypes.Checkbox;
+            return new GridCellData(cell.ColumnId.ToString(), cell.Value, GetStyle(cell.Style), readOnly);
+        }
+
+        private static DataGridViewCellStyle? GetStyle(RowStyle? style)
+        {
+            if (style == null)
+            {
+                return null;
+            }
+
+            var cellStyle = new DataGridViewCellStyle();
+            if (style.ForeColor != null) cellStyle.ForeColor = ColorTranslator.FromHtml(style.ForeColor);
+            if (style.BackColor != null) cellStyle.BackColor = ColorTranslator.FromHtml(style.BackColor);
+            if (style.SelectionForeColor != null) cellStyle.SelectionForeColor = ColorTranslator.FromHtml(style.SelectionForeColor);
+            if (style.SelectionBackColor != null) cellStyle.SelectionBackColor = ColorTranslator.FromHtml(style.SelectionBackColor);
+            return cellStyle;
+        }
+
+        private void OnCurrentCellDirtyStateChanged(object sender, EventArgs e)
+        {
+            if (_grid.IsCurrentCellDirty && _grid.CurrentCell is DataGridViewCheckBoxCell)
+            {
+                _grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
+            }
+        }
+
+        private void OnCellClick(object sender, DataGridViewCellEventArgs e)
+        {
+            if (e.RowIndex >= 0)
+            {
+                ClickEvent?.Invoke(this, new EventArgsBase(((RowData)GetRowData(e.RowIndex)).Id));
+            }
+        }
+
+        /// <summary>
+        /// A right click on a row selects it first, since the menu handlers act on SelectedId; a
+        /// right click on a header asks for that column's menu.
+        /// </summary>
+        private void OnCellMouseDown(object sender, DataGridViewCellMouseEventArgs e)
+        {
+            if (e.Button != MouseButtons.Right)
+            {
+                return;
+            }
+
+            List<ContextMenuItem> items;
+            if (e.RowIndex >= 0)
+            {
+                SetIndex(e.RowIndex);
+                items = OnContextMenu(((RowData)GetRowData(e.RowIndex)).Id);
+            }
+            else if (e.ColumnIndex >= 0)
+            {
+                items = OnColumnContextMenu(int.Parse(_grid.Columns[e.ColumnIndex].Name));
+            }
+            else
+            {
+                return;
+            }
+
+            if (items.Count == 0)
+            {
+                return;
+            }
+
+            var menu = new ContextMenuStrip();
+            menu.Items.AddRange(items.Select(CreateMenuItem).ToArray());
+            menu.Show(_grid, _grid.PointToClient(Cursor.Position));
+        }
+
+        private static ToolStripItem CreateMenuItem(ContextMenuItem item)
+        {
+            if (item.Type == ContextMenuItemType.Separator)
+            {
+                return new ToolStripSeparator();
+            }
+
+            var menuItem = new ToolStripMenuItem(item.Text, item.Icon, item.Handler)
+            {
+                ShortcutKeyDisplayString = item.ShortcutText,
+                Enabled = item.Enabled
+            };
+            if (item.SubItems != null)
+            {
+                menuItem.DropDownItems.AddRange(item.SubItems.Select(CreateMenuItem).ToArray());
+            }
+
+            return menuItem;
+        }
+    }
+}
