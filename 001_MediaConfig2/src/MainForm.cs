@@ -138,13 +138,14 @@ public class MainForm : WinControls.Forms.BaseForm
     {
         base.OnLoad(e);
 
-        Logger.Log(Logger.EventTypes.Information, $"MediaConfig2 application {GetVersion()} has been started");
+        Logger.Log(Logger.EventTypes.Info, $"MediaConfig2 application {GetVersion()} has been started");
 
         // Each subscription here is matched by an unsubscribe in OnFormClosing.
         EventBroker.Subscribe((int)EventBroker.Events.ProcessExecution, OnProcessExecution);
         EventBroker.Subscribe((int)EventBroker.Events.ProcessExecutionCompleted, OnProcessExecutionCompleted);
         EventBroker.Subscribe((int)EventBroker.Events.FFmpegVersionRetrievedEvent, OnShowFFmpegVersion);
         EventBroker.Subscribe((int)EventBroker.Events.MediaFileLoadedEvent, OnMediaFileLoaded);
+        EventBroker.Subscribe((int)UiFormEvents.FormCreated, OnFormCreated);
 
         alignedLabelsVersion.label1.Text = "Version:";
         alignedLabelsVersion.label2.Text = GetVersion();
@@ -194,6 +195,7 @@ public class MainForm : WinControls.Forms.BaseForm
         EventBroker.Unsubscribe((int)EventBroker.Events.ProcessExecutionCompleted, OnProcessExecutionCompleted);
         EventBroker.Unsubscribe((int)EventBroker.Events.FFmpegVersionRetrievedEvent, OnShowFFmpegVersion);
         EventBroker.Unsubscribe((int)EventBroker.Events.MediaFileLoadedEvent, OnMediaFileLoaded);
+        EventBroker.Unsubscribe((int)UiFormEvents.FormCreated, OnFormCreated);
                 
         base.OnFormClosing(e);
     }
@@ -244,7 +246,7 @@ public class MainForm : WinControls.Forms.BaseForm
     {
         var control = new DataBrowserControl(typeof(MediaFileControl1), path);
 
-        new ContainerForm(parent, control, "MediaFileControl", string.Empty, ContainerForm.Type.Resizable).Show();
+        new ContainerForm(parent, control, "MediaFileControl", string.Empty, ContainerForm.Type.Normal).Show();
     }
 
     private async void OnFFmpegCheckClick(object sender, EventArgs e)

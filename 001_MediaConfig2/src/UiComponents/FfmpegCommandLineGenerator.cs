@@ -46,7 +46,7 @@ namespace MediaConfig2.UiComponents
 
                 if (changedMetadataByStreamIndex.ContainsKey(stream.Index))
                 {
-                    streamOneLine += GenerateMetadata(stream.NewIndex, changedMetadataByStreamIndex[stream.Index]);
+                    streamOneLine += GenerateMetadata(stream.NewIndex, stream.Index, changedMetadataByStreamIndex[stream.Index]);
                 }
 
                 if (stream.NewTags.Count > 0)
@@ -62,7 +62,7 @@ namespace MediaConfig2.UiComponents
             // Key -1 holds container-level metadata, written without a stream specifier.
             if (changedMetadataByStreamIndex.ContainsKey(-1))
             {
-                streamOneLine += GenerateMetadata(null, changedMetadataByStreamIndex[-1]);
+                streamOneLine += GenerateMetadata(null, null, changedMetadataByStreamIndex[-1]);
             }
 
             // -y overwrites the target without prompting. The input comes first, then the
@@ -70,7 +70,7 @@ namespace MediaConfig2.UiComponents
             return $"-y -i \"{_mediaFileData.Path}\" {streamOneLine} {advancedArgs} \"{targetPath}\"";
         }
 
-        private string GenerateMetadata(int? streamIndex, List<MetadataGrid.EditedMediaTagData> editedMediaTagDatas)
+        private string GenerateMetadata(int? streamIndex, int? sourceIndex, List<MetadataGrid.EditedMediaTagData> editedMediaTagDatas)
         {
             string streamOneLine = "";
 
@@ -98,7 +98,7 @@ namespace MediaConfig2.UiComponents
                     {
                         // A renamed tag clears the old name (an empty value removes it in FFmpeg)
                         // before the new name is written, but only if the source had that tag.
-                        if (MetadataExists(streamIndex, mediaTagData.OriginalName))
+                        if (MetadataExists(sourceIndex, mediaTagData.OriginalName))
                         {
                             streamOneLine += $" {metadataId} {mediaTagData.OriginalName}=\"\"";
                         }

@@ -47,7 +47,7 @@ public partial class SettingsControl: BaseControl
     
     using (var folderBrowser = new FolderBrowserDialog())
     {
-      folderBrowser.InitialDirectory = startPath;
+      folderBrowser.SelectedPath = startPath;
       if (folderBrowser.ShowDialog() == DialogResult.OK &&
           !string.IsNullOrWhiteSpace(folderBrowser.SelectedPath))
       {
@@ -74,7 +74,7 @@ public partial class SettingsControl: BaseControl
     
     using (var folderBrowser = new FolderBrowserDialog())
     {
-      folderBrowser.InitialDirectory = startPath;
+      folderBrowser.SelectedPath = startPath;
       if (folderBrowser.ShowDialog() == DialogResult.OK &&
           !string.IsNullOrWhiteSpace(folderBrowser.SelectedPath))
       {
@@ -94,7 +94,7 @@ public partial class SettingsControl: BaseControl
     string ffmpegPath = textBoxControl1.Text.Trim();
     // An empty path stays empty rather than becoming "\", matching the hint that it may be left
     // empty when FFmpeg is on the environment path.
-    if (ffmpegPath.Length > 0 && ffmpegPath[^1] != '\\')
+    if (ffmpegPath.Length > 0 && ffmpegPath[ffmpegPath.Length - 1] != '\\')
     {
       ffmpegPath += "\\";
     }
@@ -115,7 +115,7 @@ public partial class SettingsControl: BaseControl
     
     SettingsProvider.Save();
     var t = (string)ver.Result;
-    EventBroker.Fire((int)Events.FFmpegVersionChanged, new EventArgsBase(t));
+    EventBroker.Fire((int)EventBroker.Events.FFmpegVersionRetrievedEvent, new EventArgsBase(t));
 
     string path = textBoxControl2.Text.Trim();
     if (string.IsNullOrEmpty(path))
@@ -124,7 +124,7 @@ public partial class SettingsControl: BaseControl
       path = "Logs\\";
     }
 
-    if (path[^1] != '\\')
+    if (path[path.Length - 1] != '\\')
     {
       path += "\\";
     }

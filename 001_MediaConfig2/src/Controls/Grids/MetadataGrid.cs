@@ -131,9 +131,9 @@ namespace MediaConfig2.Controls.Grids
             {
                 new ContextMenuItem("Edit",   OnEdit),
                 new ContextMenuItem("Delete", OnDelete),
-                new ContextMenuItem(ContextMenuItemType.Splitter),
-                new ContextMenuItem(ContextMenuItemType.Item, "Copy", null, OnCopy, new List<ContextMenuItem>(), "Ctrl+C"),
-                new ContextMenuItem(ContextMenuItemType.Item, "Paste", null, OnPaste, new List<ContextMenuItem>(), "Ctrl+V")
+                new ContextMenuItem(ContextMenuItemType.Separator),
+                new ContextMenuItem(ContextMenuItemType.Normal, "Copy", null, OnCopy, new List<ContextMenuItem>(), "Ctrl+C"),
+                new ContextMenuItem(ContextMenuItemType.Normal, "Paste", null, OnPaste, new List<ContextMenuItem>(), "Ctrl+V")
             };
         }
         
@@ -181,7 +181,7 @@ namespace MediaConfig2.Controls.Grids
 
             // Split into at most 2 parts so commas in the value survive, e.g. "Title,A, B" gives
             // name "Title" and value "A, B".
-            List<string> tag = ((string)data).Split(',', 2).ToList();
+            List<string> tag = ((string)data).Split(new[] { ',' }, 2).ToList();
             string name  = tag[0];
             string value = tag[1];
 

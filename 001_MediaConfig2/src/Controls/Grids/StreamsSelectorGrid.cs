@@ -61,11 +61,11 @@ namespace MediaConfig2.Controls.Grids
         {
             List<ColumnData> colData = new List<ColumnData>
             {
-                new ColumnData((int) Column.Selection, ColumnTypes.CheckBox, "",            40),
-                new ColumnData((int) Column.Codec,     ColumnTypes.Image,    "",            40),
+                new ColumnData((int) Column.Selection, ColumnTypes.Checkbox, "",            40),
+                new ColumnData((int) Column.Metadata,  ColumnTypes.Image,    "",            40),
                 new ColumnData((int) Column.Name,      ColumnTypes.Text,     "Name",        200, true),
-                new ColumnData((int) Column.ConvertTo, ColumnTypes.Text,     "Codec",       100),
-                new ColumnData((int) Column.Metadata,  ColumnTypes.Text,     "Convert to",  120)
+                new ColumnData((int) Column.Codec,     ColumnTypes.Text,     "Codec",       100),
+                new ColumnData((int) Column.ConvertTo, ColumnTypes.Text,     "Convert to",  120)
             };
             CreateColumns(colData);
 
@@ -129,8 +129,8 @@ namespace MediaConfig2.Controls.Grids
         }
 
         /// <summary>
-        /// NewIndex comes from current row order, not stream Index, so moves show up as new
-        /// positions.
+        /// NewIndex is the position among the selected rows in current order (the output stream),
+        /// not stream Index, so moves show up as new positions.
         /// </summary>
         public List<GridData> GetData()
         {
@@ -144,7 +144,7 @@ namespace MediaConfig2.Controls.Grids
                 
                 List<MediaTagData> newTags = MediaConfigModel.GetDifference(s.Tags, _mediaTagsByStreamId[id]);
                 
-                ret.Add(new GridData(s, selected, format == null ? null : format.ToString(), index++, newTags));
+                ret.Add(new GridData(s, selected, format == null ? null : format.ToString(), selected ? index++ : index, newTags));
             }
             return ret;
         }
@@ -260,7 +260,7 @@ namespace MediaConfig2.Controls.Grids
                     other.Add(new ContextMenuItem("Remove convertion", OnRemoveConvertion));
                 }
                 other.Add(new ContextMenuItem("Edit metadata", OnEditMetadata));
-                other.Add(new ContextMenuItem(ContextMenuItemType.Splitter));
+                other.Add(new ContextMenuItem(ContextMenuItemType.Separator));
                 other.Add(new ContextMenuItem("Move up",       OnMoveUp));
                 other.Add(new ContextMenuItem("Move down",     OnMoveDown));
                 return other;
@@ -329,7 +329,7 @@ namespace MediaConfig2.Controls.Grids
             // Handler unhooked so delete and reinsert fire one StreamEdited at the end, not
             // several.
             _grid.CellValueChanged -= OnCellValueChanged;
-            ((BaseGrid)this).DeleteRow(snappedId);
+            DeleteRow(snappedId);
             InsertRowBefore(otherId.Value, newRow);
             SetRowSelected(snappedId);
             _grid.CellValueChanged += OnCellValueChanged;
@@ -362,7 +362,7 @@ namespace MediaConfig2.Controls.Grids
             RowData newRow = new RowData(selectedRowId, cells);
 
             _grid.CellValueChanged -= OnCellValueChanged;
-            ((BaseGrid)this).DeleteRow(selectedRowId);
+            DeleteRow(selectedRowId);
             InsertRowAfter(otherId.Value, newRow);
             SetRowSelected(selectedRowId);
             _grid.CellValueChanged += OnCellValueChanged;
