@@ -12,6 +12,8 @@ namespace WinControls.Controls
     /// </summary>
     public abstract class GridWrapper : BaseGrid
     {
+        private static readonly Bitmap EmptyImage = new Bitmap(1, 1);
+
         private readonly Dictionary<int, ColumnData> _columns;
 
         public event EventHandler DeletePressEvent;
@@ -24,6 +26,7 @@ namespace WinControls.Controls
             _grid.CellMouseDown += OnCellMouseDown;
             // A check box cell is committed at once, so CellValueChanged follows each click.
             _grid.CurrentCellDirtyStateChanged += OnCurrentCellDirtyStateChanged;
+            _grid.CellFormatting += OnCellFormatting;
         }
 
         /// <summary>
@@ -138,9 +141,7 @@ namespace WinControls.Controls
             }
             else if (data.Type == ColumnTypes.Image)
             {
-                // An empty image cell shows nothing rather than the "missing image" cross.
                 column = new DataGridViewImageColumn();
-                column.DefaultCellStyle.NullValue = null;
             }
             else
             {
@@ -186,6 +187,18 @@ namespace WinControls.Controls
             if (_grid.IsCurrentCellDirty && _grid.CurrentCell is DataGridViewCheckBoxCell)
             {
                 _grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
+            }
+        }
+
+        /// <summary>
+        /// An empty image cell shows nothing rather than the "missing image" cross.
+        /// </summary>
+        private void OnCellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
+        {
+            if (e.Value == null && _grid.Columns[e.ColumnIndex] is DataGridViewImageColumn)
+            {
+                e.Value = EmptyImage;
+                e.FormattingApplied = true;
             }
         }
 
