@@ -22,7 +22,7 @@ namespace WinControls.Controls
         protected GridWrapper()
         {
             _columns = new Dictionary<int, ColumnData>();
-            _grid.CellClick += OnCellClick;
+            _grid.CellMouseUp += OnCellMouseUp;
             _grid.CellMouseDown += OnCellMouseDown;
             // A check box cell is committed at once, so CellValueChanged follows each click.
             _grid.CurrentCellDirtyStateChanged += OnCurrentCellDirtyStateChanged;
@@ -202,9 +202,12 @@ namespace WinControls.Controls
             }
         }
 
-        private void OnCellClick(object sender, DataGridViewCellEventArgs e)
+        /// <summary>
+        /// Raised on mouse up, once the clicked row is selected.
+        /// </summary>
+        private void OnCellMouseUp(object sender, DataGridViewCellMouseEventArgs e)
         {
-            if (e.RowIndex >= 0)
+            if (e.Button == MouseButtons.Left && e.RowIndex >= 0)
             {
                 ClickEvent?.Invoke(this, new EventArgsBase(((RowData)GetRowData(e.RowIndex)).Id));
             }
