@@ -112,8 +112,9 @@ namespace MediaConfig2.Controls.Grids
         public void AddTag(EditedMediaTagData tag)
         {
             List<CellData> data = GenerateCellData(tag);
-            // RowsCount is used as the new id, which matches the position the row is appended at.
-            RowData row = new RowData(RowsCount, data);
+            // A new id, since ids left by deleted rows would repeat RowsCount; the row is appended, so
+            // its position is RowsCount - 1.
+            RowData row = new RowData(NextRowId, data);
             AddRow(row);
             _grid.Rows[RowsCount - 1].Cells[(int)Column.Name].ReadOnly  = false;
             _grid.Rows[RowsCount - 1].Cells[(int)Column.Value].ReadOnly = false;
@@ -193,7 +194,7 @@ namespace MediaConfig2.Controls.Grids
                 // A pasted new tag uses its name as OriginalName too, so it looks loaded under
                 // that name.
                 List<CellData> cells = GenerateCellData(new EditedMediaTagData(name, name, value));
-                RowData rowData = new RowData(RowsCount, cells);
+                RowData rowData = new RowData(NextRowId, cells);
                 AddRow(rowData);
             }
             else
@@ -222,6 +223,8 @@ namespace MediaConfig2.Controls.Grids
             CellEndEdit?.Invoke(this, new EventArgsBase(State.Dirty));
         }
         
+        private int NextRowId => RowIds.Count == 0 ? 0 : RowIds.Max() + 1;
+
         /// <summary>
         /// Returns the first row whose Name matches exactly, comparing case-sensitively; null if
         /// none does.
