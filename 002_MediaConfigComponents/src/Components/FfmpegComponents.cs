@@ -73,11 +73,11 @@ public class FfmpegComponents
                 // The first three columns are the flag field; the name runs up to the next space.
                 var index = 3;
                 var containerData = line.Substring(0, index).Trim();
-                line = line.Substring(index + 1).Trim();
+                // The added space ends the name of a row that has no description (" D  libcdio"),
+                // which then gets an empty one.
+                line = line.Substring(index + 1).Trim() + " ";
 
                 index = line.IndexOf(' ');
-                // A row with a name but no description has no space, so IndexOf returns -1 and
-                // Substring throws.
                 var container = line.Substring(0, index).Trim();
                 line = line.Substring(index + 1).Trim();
 
