@@ -11,10 +11,7 @@ public class ConversionTests
 {
     private static MediaFileData Probe(string path)
     {
-        ProcessResultData result = null;
-        MediaFileModel.GetMediaFileData(path, (_, e) => result = e, (_, e) => throw e.Exception);
-        Ui.Pump(() => result != null);
-        return (MediaFileData)result.Result;
+        return (MediaFileData)Ui.Probe(path).Result;
     }
 
     private static ProcessResultData Convert(MediaFileData file, string arguments, List<ProgressEntity> progress)

@@ -14,14 +14,6 @@ namespace MediaConfig2.Tests;
 
 public class MediaFileTests
 {
-    private static ProcessResultData Probe(string path)
-    {
-        ProcessResultData result = null;
-        MediaFileModel.GetMediaFileData(path, (_, e) => result = e, (_, e) => throw e.Exception);
-        Ui.Pump(() => result != null);
-        return result;
-    }
-
     private static ContainerForm Open(string path, out MediaFileControl1 control, out StreamsSelectorGrid grid)
     {
         var browser = new DataBrowserControl(typeof(MediaFileControl1), path);
@@ -36,7 +28,7 @@ public class MediaFileTests
     [Fact]
     public void ProbingGivesStreamsDurationAndTheCyrillicTitle()
     {
-        var result = Probe(Ui.MakeSample("probe"));
+        var result = Ui.Probe(Ui.MakeSample("probe"));
 
         var file = (MediaFileData)result.Result;
         Assert.Equal("Тест", file.Title);
@@ -52,7 +44,7 @@ public class MediaFileTests
         var path = Path.Combine(Path.GetTempPath(), "mc2-not-media.mkv");
         File.WriteAllText(path, "not media");
 
-        var result = Probe(path);
+        var result = Ui.Probe(path);
 
         Assert.Equal(ProcessExecutionResult.Failed, result.ExecutionResult);
         Assert.Contains("Invalid data", (string)result.Result);

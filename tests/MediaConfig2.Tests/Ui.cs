@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using MediaConfig2.UiComponents;
 using WinControls.Controls;
 using WinControls.Forms;
 
@@ -33,6 +34,14 @@ internal static class Ui
     {
         Pump(() => task.IsCompleted);
         return task.Result;
+    }
+
+    public static ProcessResultData Probe(string path)
+    {
+        ProcessResultData result = null;
+        MediaFileModel.GetMediaFileData(path, (_, e) => result = e, (_, e) => throw e.Exception);
+        Pump(() => result != null);
+        return result;
     }
 
     public static ContainerForm Show(BaseControl control)

@@ -11,20 +11,10 @@ namespace WinControls.Controls
     /// </summary>
     public class DropdownControl : BaseControl
     {
-        public class SelectorItem
+        public class SelectorItem : ListBoxItem
         {
-            public object Id { get; private set; }
-            public string Text { get; private set; }
-
-            public SelectorItem(object id, string text)
+            public SelectorItem(object id, string text) : base(id, text)
             {
-                Id = id;
-                Text = text;
-            }
-
-            public override string ToString()
-            {
-                return Text;
             }
         }
 
