@@ -14,14 +14,11 @@ namespace WinControls.Controls
     {
         private static readonly Bitmap EmptyImage = new Bitmap(1, 1);
 
-        private readonly Dictionary<int, ColumnData> _columns;
-
         public event EventHandler DeletePressEvent;
         public event EventHandler<EventArgsBase> ClickEvent;
 
         protected GridWrapper()
         {
-            _columns = new Dictionary<int, ColumnData>();
             _grid.CellMouseUp += OnCellMouseUp;
             _grid.CellMouseDown += OnCellMouseDown;
             // A check box cell is committed at once, so CellValueChanged follows each click.
@@ -34,11 +31,6 @@ namespace WinControls.Controls
         /// </summary>
         public void CreateColumns(List<ColumnData> columns)
         {
-            foreach (var data in columns)
-            {
-                _columns[data.Id] = data;
-            }
-
             CreateColumns(columns.Select(CreateColumn).ToArray());
         }
 
@@ -49,22 +41,22 @@ namespace WinControls.Controls
 
         public void AddRow(RowData row)
         {
-            AddRow(GetCells(row), row, GetStyle(row.Style));
+            AddRow(GetCells(row), row);
         }
 
         public void InsertRowBefore(int id, RowData row)
         {
-            InsertRow(GetRowIndex(id), GetCells(row), row, GetStyle(row.Style));
+            InsertRow(GetRowIndex(id), GetCells(row), row);
         }
 
         public void InsertRowAfter(int id, RowData row)
         {
-            InsertRow(GetRowIndex(id) + 1, GetCells(row), row, GetStyle(row.Style));
+            InsertRow(GetRowIndex(id) + 1, GetCells(row), row);
         }
 
         public void UpdateRow(RowData row)
         {
-            UpdateRow(GetRowIndex(row.Id), GetCells(row), row, GetStyle(row.Style));
+            UpdateRow(GetRowIndex(row.Id), GetCells(row), row);
         }
 
         public new void DeleteRow(int id)
@@ -163,23 +155,8 @@ namespace WinControls.Controls
 
         private GridCellData GetCell(CellData cell)
         {
-            var readOnly = _columns[cell.ColumnId].Type != ColumnTypes.Checkbox;
-            return new GridCellData(cell.ColumnId.ToString(), cell.Value, GetStyle(cell.Style), readOnly);
-        }
-
-        private static DataGridViewCellStyle? GetStyle(RowStyle? style)
-        {
-            if (style == null)
-            {
-                return null;
-            }
-
-            var cellStyle = new DataGridViewCellStyle();
-            if (style.ForeColor != null) cellStyle.ForeColor = ColorTranslator.FromHtml(style.ForeColor);
-            if (style.BackColor != null) cellStyle.BackColor = ColorTranslator.FromHtml(style.BackColor);
-            if (style.SelectionForeColor != null) cellStyle.SelectionForeColor = ColorTranslator.FromHtml(style.SelectionForeColor);
-            if (style.SelectionBackColor != null) cellStyle.SelectionBackColor = ColorTranslator.FromHtml(style.SelectionBackColor);
-            return cellStyle;
+            var readOnly = !(_grid.Columns[cell.ColumnId.ToString()] is DataGridViewCheckBoxColumn);
+            return new GridCellData(cell.ColumnId.ToString(), cell.Value, null, readOnly);
         }
 
         private void OnCurrentCellDirtyStateChanged(object sender, EventArgs e)

@@ -1,7 +1,6 @@
 using MediaConfig2.Controls.Grids;
 using MediaConfig2.Entities;
 using MediaConfig2.UiComponents;
-using MediaConfigComponents;
 using MediaConfigComponents.Entities;
 using WinControls.Components;
 using WinControls.Controls;
@@ -34,7 +33,6 @@ namespace MediaConfig2.Controls.Containers
         private List<StreamsSelectorGrid.GridData> _streamsData;
         private Dictionary<int, List<MetadataGrid.EditedMediaTagData>> _changedMetadata;
         private Dictionary<int, string> _encoding;
-        private RunningProcessMode _mode;
 
         private EditMetadataControl1 editMetadataControl1;
         private StreamEncodingControl streamEncodingControl1;
@@ -43,7 +41,6 @@ namespace MediaConfig2.Controls.Containers
         {
             _path = path;
             _scopeId = EventBroker.GenerateScopeId();
-            _mode = RunningProcessMode.NotStarted;
             InitializeComponent();
             streamsSelectorGrid1.SetScope(_scopeId);
             labelFile.Text = path;
@@ -119,7 +116,6 @@ namespace MediaConfig2.Controls.Containers
 
         private void ShowLoadError(string message)
         {
-            labelFile.Text = $"{_path}: {message}";
             MessageBoxForm.Show(ParentForm, "Failed to open file", $"{_path}<br>{message}", MessageBoxIcons.Error, MessageBoxButtons.OK);
             ParentForm.Close();
         }
@@ -187,7 +183,7 @@ namespace MediaConfig2.Controls.Containers
         private void OnConvertClick(object? sender, EventArgs e)
         {
             var target = textBoxTarget.Text.Trim();
-            if (target.Length == 0 || _mode == RunningProcessMode.Execution)
+            if (target.Length == 0)
             {
                 return;
             }
@@ -195,7 +191,6 @@ namespace MediaConfig2.Controls.Containers
             var container = Path.GetExtension(target).TrimStart('.');
             var arguments = new FfmpegCommandLineGenerator(_mediaFileData)
                 .Generate(target, _streamsData, _changedMetadata, textBoxArguments.Text.Trim(), _encoding, container);
-            Logger.Log(Logger.EventTypes.Info, $"ffmpeg {arguments}");
 
             SetRunning(true);
             progressBar1.Value = 0;
@@ -236,7 +231,6 @@ namespace MediaConfig2.Controls.Containers
         /// </summary>
         private void SetRunning(bool running)
         {
-            _mode = running ? RunningProcessMode.Execution : RunningProcessMode.NotStarted;
             ((ContainerForm)ParentForm).PreventClosing = running;
             streamsSelectorGrid1.Enabled = !running;
             editMetadataControl1.SetEnabled(!running);
