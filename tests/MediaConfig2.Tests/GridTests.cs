@@ -123,8 +123,30 @@ public class GridTests
         grid.SetRowSelected(1);
         Invoke(grid.RowMenu(1), "Delete");
         grid.AddTag(new EditedMediaTagData("NewTag", "NewTag", "x"));
+        grid.SetRowSelected(0);
+        Invoke(grid.RowMenu(0), "Copy");
+        grid.SetCellValue(0, (int)Column.Value, "C");
+        Invoke(grid.RowMenu(0), "Paste");
 
         var tags = grid.GetData().Select(t => $"{t.OriginalName}>{t.Name}={t.Value}");
         Assert.Equal(new[] { "title>TITLE=B", "comment>comment=c", "NewTag>NewTag=x" }, tags);
+        // A paste onto an existing tag leaves its value editable.
+        Assert.False(Ui.Find<DataGridView>(grid).Rows[0].Cells[((int)Column.Value).ToString()].ReadOnly);
+    }
+
+    [Fact]
+    public void DropdownRaisesItsEventForAUsersPickOnly()
+    {
+        var dropdown = new DropdownControl { AutoSelect = true };
+        var raised = 0;
+        dropdown.SelectedIndexChanged += (_, _) => raised++;
+
+        dropdown.LoadData(new[] { new DropdownControl.SelectorItem("aac", "aac"), new DropdownControl.SelectorItem("ac3", "ac3") });
+        dropdown.SetSelected("ac3");
+        Assert.Equal(0, raised);
+
+        // As the keyboard does: the list's selection changes with no SelectionChangeCommitted.
+        Ui.Find<ComboBox>(dropdown).SelectedIndex = 0;
+        Assert.Equal((1, "aac"), (raised, (string)dropdown.SelectedItem.Id));
     }
 }

@@ -78,6 +78,54 @@ public class MediaFileTests
     }
 
     [Fact]
+    public void AnEditLeftOpenIsKeptForTheEntryItWasTypedIn()
+    {
+        using (var form = Open(Ui.MakeSample("edit-open"), out var control, out _))
+        {
+            var metadata = Ui.Find<EditMetadataControl1>(control);
+            var grid = Ui.Find<DataGridView>(Ui.Find<MetadataGrid>(metadata));
+            metadata.SelectStream(1);
+            var language = grid.Rows.Cast<DataGridViewRow>().Single(row => (string)row.Cells[((int)Column.Name).ToString()].Value == "language");
+            grid.CurrentCell = language.Cells[((int)Column.Value).ToString()];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = "fra";
+
+            metadata.SelectStream(-1);
+
+            Assert.Equal(new[] { 1 }, metadata.GetData().Keys);
+            Assert.Equal("language=fra", metadata.GetData()[1].Select(t => $"{t.Name}={t.Value}").Single());
+            form.Close();
+        }
+    }
+
+    [Fact]
+    public void AWindowClosedBeforeItsProbeAnswersIgnoresTheAnswer()
+    {
+        var path = Ui.MakeSample("closed");
+        var seen = new List<string>();
+        ThreadExceptionEventHandler onException = (_, e) => seen.Add(e.Exception.Message);
+        var timer = new System.Windows.Forms.Timer { Interval = 50 };
+        timer.Tick += (_, _) => Application.OpenForms.OfType<MessageBoxForm>().ToList().ForEach(box => { seen.Add(box.Text); box.Close(); });
+        Application.ThreadException += onException;
+        timer.Start();
+        try
+        {
+            Ui.Show(new DataBrowserControl(typeof(MediaFileControl1), path)).Close();
+            // A later probe of the same file answers after the window's own.
+            Ui.Probe(path);
+            var until = DateTime.Now.AddMilliseconds(500);
+            Ui.Pump(() => DateTime.Now > until);
+        }
+        finally
+        {
+            timer.Dispose();
+            Application.ThreadException -= onException;
+        }
+
+        Assert.Empty(seen);
+    }
+
+    [Fact]
     public void OpeningTwoFilesPutsTheNewestFirstInRecentFiles()
     {
         var first = Ui.MakeSample("first");

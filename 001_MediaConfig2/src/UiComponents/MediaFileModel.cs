@@ -17,15 +17,6 @@ namespace MediaConfig2.UiComponents
     public static class MediaFileModel
     {
         /// <summary>
-        /// ffprobe's output is read as code page 1251, which .NET Framework has only through the
-        /// code pages provider; MediaFileComponents.Encode turns it back into the text as written.
-        /// </summary>
-        static MediaFileModel()
-        {
-            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-        }
-
-        /// <summary>
         /// Result is the version from "ffmpeg version X Copyright ..."; Failed also when ffmpeg
         /// cannot be started.
         /// </summary>

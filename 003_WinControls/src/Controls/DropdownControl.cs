@@ -19,6 +19,7 @@ namespace WinControls.Controls
         }
 
         private readonly ComboBox _comboBox;
+        private bool _settingFromCode;
 
         public event EventHandler SelectedIndexChanged;
 
@@ -38,23 +39,35 @@ namespace WinControls.Controls
         public DropdownControl()
         {
             _comboBox = new ComboBox { Dock = DockStyle.Fill, DropDownStyle = ComboBoxStyle.DropDownList };
-            _comboBox.SelectionChangeCommitted += (_, e) => SelectedIndexChanged?.Invoke(this, e);
+            // Mono raises SelectionChangeCommitted for a mouse pick only, so a keyboard pick is
+            // seen through SelectedIndexChanged.
+            _comboBox.SelectedIndexChanged += (_, e) =>
+            {
+                if (!_settingFromCode)
+                {
+                    SelectedIndexChanged?.Invoke(this, e);
+                }
+            };
             Controls.Add(_comboBox);
         }
 
         public void LoadData(IEnumerable<SelectorItem> items)
         {
+            _settingFromCode = true;
             _comboBox.Items.Clear();
             _comboBox.Items.AddRange(items.ToArray());
             if (AutoSelect && _comboBox.Items.Count > 0)
             {
                 _comboBox.SelectedIndex = 0;
             }
+            _settingFromCode = false;
         }
 
         public void SetSelected(object id)
         {
+            _settingFromCode = true;
             _comboBox.SelectedItem = _comboBox.Items.Cast<SelectorItem>().FirstOrDefault(item => item.Id.Equals(id));
+            _settingFromCode = false;
         }
     }
 }

@@ -21,6 +21,7 @@ namespace WinControls.Controls
         {
             _grid.CellMouseUp += OnCellMouseUp;
             _grid.CellMouseDown += OnCellMouseDown;
+            _grid.ColumnHeaderMouseClick += OnColumnHeaderMouseClick;
             // A check box cell is committed at once, so CellValueChanged follows each click.
             _grid.CurrentCellDirtyStateChanged += OnCurrentCellDirtyStateChanged;
             _grid.CellFormatting += OnCellFormatting;
@@ -64,9 +65,12 @@ namespace WinControls.Controls
             base.DeleteRow(GetRowIndex(id));
         }
 
+        /// <summary>
+        /// Only the value changes; the cell stays as editable as it was.
+        /// </summary>
         public void UpdateCell(int id, CellData cell)
         {
-            UpdateRow(GetRowIndex(id), new[] { GetCell(cell) }, GetRow(id));
+            SetCellValue(id, cell.ColumnId, cell.Value);
         }
 
         public object GetCellValue(int id, int columnId)
@@ -191,31 +195,31 @@ namespace WinControls.Controls
         }
 
         /// <summary>
-        /// A right click on a row selects it first, since the menu handlers act on SelectedId; a
-        /// right click on a header asks for that column's menu.
+        /// A right click on a row selects it first, since the menu handlers act on SelectedId.
         /// </summary>
         private void OnCellMouseDown(object sender, DataGridViewCellMouseEventArgs e)
         {
-            if (e.Button != MouseButtons.Right)
-            {
-                return;
-            }
-
-            List<ContextMenuItem> items;
-            if (e.RowIndex >= 0)
+            if (e.Button == MouseButtons.Right && e.RowIndex >= 0)
             {
                 SetIndex(e.RowIndex);
-                items = OnContextMenu(((RowData)GetRowData(e.RowIndex)).Id);
+                ShowMenu(OnContextMenu(((RowData)GetRowData(e.RowIndex)).Id));
             }
-            else if (e.ColumnIndex >= 0)
-            {
-                items = OnColumnContextMenu(int.Parse(_grid.Columns[e.ColumnIndex].Name));
-            }
-            else
-            {
-                return;
-            }
+        }
 
+        /// <summary>
+        /// A right click on a header asks for that column's menu; Mono raises no CellMouseDown for
+        /// a header.
+        /// </summary>
+        private void OnColumnHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e)
+        {
+            if (e.Button == MouseButtons.Right && e.ColumnIndex >= 0)
+            {
+                ShowMenu(OnColumnContextMenu(int.Parse(_grid.Columns[e.ColumnIndex].Name)));
+            }
+        }
+
+        private void ShowMenu(List<ContextMenuItem> items)
+        {
             if (items.Count == 0)
             {
                 return;

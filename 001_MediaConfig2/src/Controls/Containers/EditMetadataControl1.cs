@@ -19,6 +19,11 @@ namespace MediaConfig2.Controls.Containers {
         /// </summary>
         Dictionary<int, List<EditedMediaTagData>> _changedTagsByStreamIndex;
         bool _enabled = true;
+        /// <summary>
+        /// The entry whose tags the grid holds. Loading another entry ends an edit left open, and
+        /// that edit belongs to this entry, not to the one already picked in the list.
+        /// </summary>
+        int _shownStreamIndex = -1;
         #endregion
 
         #region Constructors
@@ -88,7 +93,7 @@ namespace MediaConfig2.Controls.Containers {
         private void OnMetadataChanged(object sender, EventArgs e) {
 
             List<EditedMediaTagData> data = metadataGrid1.GetData();
-            int streamIndex = (int)comboboxControl1.SelectedItemId!;
+            int streamIndex = _shownStreamIndex;
 
             List<EditedMediaTagData> changedValues = new List<EditedMediaTagData>();
             if (streamIndex == -1) {
@@ -123,6 +128,7 @@ namespace MediaConfig2.Controls.Containers {
                 var changedValues = _changedTagsByStreamIndex.ContainsKey(-1) ? _changedTagsByStreamIndex[-1] : new List<EditedMediaTagData>();
                 List<EditedMediaTagData> tags = GetChangedData(_mediaFileData.Tags.Select(t => new EditedMediaTagData(t.Name, t.Name, t.Value) { }).ToList(), changedValues);
                 metadataGrid1.LoadData(tags);
+                _shownStreamIndex = streamId;
                 return;
             }
 
@@ -131,6 +137,7 @@ namespace MediaConfig2.Controls.Containers {
                 var changedValues = _changedTagsByStreamIndex.ContainsKey(stream.Index) ? _changedTagsByStreamIndex[stream.Index] : new List<EditedMediaTagData>();
                 List<EditedMediaTagData> tags = GetChangedData(stream.Tags.Select(t => new EditedMediaTagData(t.Name, t.Name, t.Value) {  }).ToList(), changedValues);
                 metadataGrid1.LoadData(tags);
+                _shownStreamIndex = streamId;
             }
         }
 

@@ -70,8 +70,16 @@ namespace MediaConfig2.Controls.Containers
             base.OnClose(sender, e);
         }
 
+        /// <summary>
+        /// A result that arrives after the window has closed is ignored.
+        /// </summary>
         private void OnMediaFileLoaded(object? sender, ProcessResultData e)
         {
+            if (IsDisposed)
+            {
+                return;
+            }
+
             if (e.ExecutionResult != ProcessExecutionResult.Success)
             {
                 ShowLoadError((string)e.Result);
@@ -111,6 +119,11 @@ namespace MediaConfig2.Controls.Containers
 
         private void OnMediaFileError(object? sender, ProcessErrorData e)
         {
+            if (IsDisposed)
+            {
+                return;
+            }
+
             ShowLoadError(e.Exception.Message);
         }
 
