@@ -37,6 +37,6 @@ internal static class Program
     private static void ApplicationOnThreadException(object sender, System.Threading.ThreadExceptionEventArgs ex)
     {
         Logger.Log(Logger.EventTypes.Error,$"Unhandled exception: {ex.Exception}");
-        MessageBoxForm.Show(null, "Unhandled exception", ex.Exception.Message, MessageBoxIcons.Info, MessageBoxButtons.OK);
+        MessageBoxForm.Show(null, "Unhandled exception", ex.Exception.Message, MessageBoxIcons.Error, MessageBoxButtons.OK);
     }
 }

@@ -93,7 +93,7 @@ public class ConversionTests
             "{\"index\": 1, \"codec_type\": \"audio\", \"codec_name\": \"aac\", \"channels\": 2, \"sample_rate\": \"48000\"}]}");
         var streams = new List<StreamsSelectorGrid.GridData>
         {
-            new StreamsSelectorGrid.GridData(file.Streams[1], true, null, 0, new List<MediaTagData>()),
+            new StreamsSelectorGrid.GridData(file.Streams[1], true, null, 0, new List<MediaTagData> { new MediaTagData("a", "1"), new MediaTagData("b", "2") }),
             new StreamsSelectorGrid.GridData(file.Streams[0], true, null, 1, new List<MediaTagData>())
         };
         var metadata = new Dictionary<int, List<EditedMediaTagData>>
@@ -111,7 +111,7 @@ public class ConversionTests
         var arguments = new FfmpegCommandLineGenerator(file).Generate("/media/out.mkv", streams, metadata, "-t 1", new Dictionary<int, string> { { 0, "ac3" } }, "mkv");
 
         Assert.Equal("-y -i \"/media/in.mkv\"  -map 0:1 -map 0:0" +
-                     " -c:0 copy -metadata:s:0 name=\"v\"" +
+                     " -c:0 copy -metadata:s:0 name=\"v\" -metadata:s:0 a=\"1\" -metadata:s:0 b=\"2\"" +
                      " -c:1 ac3 -b:a 640k -metadata:s:1 title=\"\" -metadata:s:1 name=\"C:\\dir\\\\\"" +
                      " -metadata title=\"\" -metadata TITLE=\"say \\\"hi\\\"\" -metadata comment=\"\" -metadata GENRE=\"g\"" +
                      " -t 1 \"/media/out.mkv\"", arguments);

@@ -1,9 +1,12 @@
+using System.Drawing;
+using System.Reflection;
 using MediaConfig2.Controls.Grids;
 using MediaConfigComponents.Components;
 using MediaConfigComponents.Entities;
 using Newtonsoft.Json.Linq;
 using WinControls.Components;
 using WinControls.Controls;
+using WinControls.Controls.WebControls;
 using static MediaConfig2.Controls.Grids.MetadataGrid;
 
 namespace MediaConfig2.Tests;
@@ -20,6 +23,22 @@ public class GridTests
     private class TestMetadataGrid : MetadataGrid
     {
         public List<ContextMenuItem> RowMenu(int id) => OnContextMenu(id);
+    }
+
+    private class TestMenuGrid : MetadataGrid
+    {
+        public int Popups;
+        public ContextMenuStrip Menu()
+        {
+            SetContextMenu(new List<ToolStripMenuItem> { new ToolStripMenuItem("Edit") });
+            return _grid.ContextMenuStrip;
+        }
+        protected override void OnContextMenuPopup(object sender, EventArgs e) => Popups++;
+    }
+
+    private class TestListBox : CustomListBox
+    {
+        public void Draw(DrawItemEventArgs e) => OnDrawItem(e);
     }
 
     private static List<MediaStreamData> Streams()
@@ -148,5 +167,70 @@ public class GridTests
         // As the keyboard does: the list's selection changes with no SelectionChangeCommitted.
         Ui.Find<ComboBox>(dropdown).SelectedIndex = 0;
         Assert.Equal((1, "aac"), (raised, (string)dropdown.SelectedItem.Id));
+    }
+
+    [Fact]
+    public void GridMenuRunsItsPopupHookWhenItOpens()
+    {
+        var grid = new TestMenuGrid();
+        var menu = grid.Menu();
+        menu.Show(Point.Empty);
+        menu.Close();
+
+        Assert.Equal(1, grid.Popups);
+    }
+
+    [Fact]
+    public void ListDrawsItsFirstRowEveryTime()
+    {
+        var list = new TestListBox();
+        list.Items.Add("a");
+        var painted = new List<int>();
+        for (var i = 0; i < 3; i++)
+        {
+            using (var bitmap = new Bitmap(40, 28))
+            using (var graphics = Graphics.FromImage(bitmap))
+            {
+                list.Draw(new DrawItemEventArgs(graphics, SystemFonts.DefaultFont, new Rectangle(0, 0, 40, 28), 0, DrawItemState.None));
+                painted.Add(bitmap.GetPixel(1, 1).ToArgb());
+            }
+        }
+
+        Assert.Equal(Enumerable.Repeat(Color.White.ToArgb(), 3), painted);
+    }
+
+    [Fact]
+    public void EntryListHighlightsTheSelectedEntryOfANewList()
+    {
+        var combo = new ComboboxControl();
+        using (var form = Ui.Show(combo))
+        {
+            combo.LoadItems(new List<ListBoxItem> { new ListBoxItem(1, "A"), new ListBoxItem(2, "B") });
+            combo.SetSelected(2);
+            typeof(ComboboxControl).GetMethod("OnPopupClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(combo, new object[] { null, EventArgs.Empty });
+            Application.DoEvents();
+            combo.LoadItems(new List<ListBoxItem> { new ListBoxItem(2, "B"), new ListBoxItem(3, "C") });
+
+            var popup = (Control)typeof(ComboboxControl).GetField("_comboBoxPopupControl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(combo);
+            var highlighted = typeof(CustomListBox).GetField("_highlightedIndex", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Ui.Find<CustomListBox>(popup));
+            ((ToolStripDropDown)typeof(ComboboxControl).GetField("_popup", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(combo)).Close();
+            Assert.Equal(0, highlighted);
+            form.Close();
+        }
+    }
+
+    [Fact]
+    public void WebMenusRaiseAClickOnTheirBuiltInEntriesBeforeAnyData()
+    {
+        var clicked = new List<int>();
+        var menu = new NavigationMenuControl();
+        var tabs = new WinControls.Controls.WebControls.TabControl();
+        menu.Click += (_, e) => clicked.Add(e.Argument);
+        tabs.Click += (_, e) => clicked.Add(e.Argument);
+
+        menu.OnCallbackHandler("click", new object[] { "2" });
+        tabs.OnCallbackHandler("click", new object[] { "3" });
+
+        Assert.Equal(new[] { 2, 3 }, clicked);
     }
 }

@@ -36,6 +36,10 @@ public class MediaFileTests
         Assert.InRange(file.Duration.Value.TotalSeconds, 2.9, 3.2);
         Assert.Equal(new[] { "Video", "Audio", "Audio", "Audio" }, file.Streams.Select(s => s.Type.ToString()));
         Assert.StartsWith("Stream #2: Audio Commentary [eng] (aac, 44100, mono,", file.Streams[2].GetTitle());
+        // A text file without a byte order mark is read as UTF-8.
+        var text = Path.Combine(Path.GetTempPath(), "mc2-utf8.txt");
+        File.WriteAllText(text, "Тест", new System.Text.UTF8Encoding(false));
+        Assert.Equal("Тест", File.ReadAllText(text, MediaFileComponents.GetEncoding(text)));
     }
 
     [Fact]
@@ -94,6 +98,27 @@ public class MediaFileTests
 
             Assert.Equal(new[] { 1 }, metadata.GetData().Keys);
             Assert.Equal("language=fra", metadata.GetData()[1].Select(t => $"{t.Name}={t.Value}").Single());
+            form.Close();
+        }
+    }
+
+    [Fact]
+    public void TagsAddedOneAfterAnotherGetNamesOfTheirOwn()
+    {
+        using (var form = Open(Ui.MakeSample("add-tags"), out var control, out _))
+        {
+            var metadata = Ui.Find<EditMetadataControl1>(control);
+            var add = metadata.Controls.Find("pictureBox1", true)[0];
+            var onClick = typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance);
+            onClick.Invoke(add, new object[] { EventArgs.Empty });
+            onClick.Invoke(add, new object[] { EventArgs.Empty });
+            var grid = Ui.Find<DataGridView>(Ui.Find<MetadataGrid>(metadata));
+            grid.CurrentCell = grid.Rows[grid.Rows.Count - 1].Cells[((int)Column.Value).ToString()];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = "x";
+            grid.EndEdit();
+
+            Assert.Equal(new[] { "NewTag=", "NewTag1=x" }, metadata.GetData()[-1].Select(t => $"{t.Name}={t.Value}"));
             form.Close();
         }
     }
@@ -198,13 +223,15 @@ public class MediaFileTests
             "{\"index\": 0, \"codec_type\": \"video\", \"codec_name\": \"mjpeg\"}," +
             "{\"index\": 1, \"codec_type\": \"audio\", \"codec_name\": \"ac3\", \"channels\": 6, \"channel_layout\": \"5.1(side)\", \"sample_rate\": \"48000\", \"bit_rate\": \"640000\", \"tags\": {\"LANGUAGE\": \"ger\"}}," +
             "{\"index\": 2, \"codec_type\": \"subtitle\", \"codec_name\": \"subrip\", \"tags\": {\"title\": \"Forced\", \"LANGUAGE\": \"eng\"}}," +
-            "{\"index\": 3, \"codec_type\": \"data\", \"codec_name\": \"bin_data\"}]}");
+            "{\"index\": 3, \"codec_type\": \"data\", \"codec_name\": \"bin_data\"}," +
+            "{\"index\": 4, \"codec_type\": \"attachment\", \"codec_name\": \"ttf\"}]}");
 
         var streams = MediaDataComponents.GetStreams(json);
 
-        Assert.Equal(new[] { "Mjpeg", "Audio", "Subtitle", "DvdData" }, streams.Select(s => s.Type.ToString()));
+        Assert.Equal(new[] { "Mjpeg", "Audio", "Subtitle", "DvdData", "DvdData" }, streams.Select(s => s.Type.ToString()));
         Assert.Equal("Stream #1: Audio  [ger] (ac3, 48000, 5.1(side), 640000)", streams[1].GetTitle());
         Assert.Equal("Stream #2: Subtitle Forced [Unknown] (subrip)", streams[2].GetTitle());
-        Assert.Throws<ApplicationException>(() => MediaDataComponents.GetStreams(JToken.Parse("{\"streams\": [{\"index\": 0, \"codec_type\": \"attachment\"}]}")));
+        Assert.Empty(MediaDataComponents.GetStreamMediaTags(json["streams"][0]));
+        Assert.Throws<ApplicationException>(() => MediaDataComponents.GetStreams(JToken.Parse("{\"streams\": [{\"index\": 0, \"codec_type\": \"unknown\"}]}")));
     }
 }

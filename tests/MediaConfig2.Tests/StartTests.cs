@@ -3,6 +3,7 @@ using MediaConfigComponents.Components;
 using MediaConfigComponents.Entities.NewFolder;
 using Newtonsoft.Json.Linq;
 using WinControls.Controls;
+using WinControls.Forms;
 
 namespace MediaConfig2.Tests;
 
@@ -22,6 +23,36 @@ public class StartTests
             Assert.Equal(new[] { "File", "Data", "Settings", "Help" }, form.MainMenuStrip.Items.Cast<ToolStripItem>().Select(i => i.Text));
             Assert.True(form.MainMenuStrip.Items[1].Enabled);
             form.Close();
+        }
+    }
+
+    [Fact]
+    public void OpeningAnotherFileClosesTheWindowOfTheFirst()
+    {
+        var first = Ui.MakeSample("main-first");
+        var second = Ui.MakeSample("main-second");
+        SettingsProvider.AddRecentFile(second);
+        SettingsProvider.LastFile = first;
+        Func<List<string>> windows = () => Application.OpenForms.OfType<ContainerForm>().Where(f => !f.IsDisposed && f.Text.StartsWith("mc2-main-")).Select(f => f.Text).ToList();
+        try
+        {
+            using (var form = new MainForm())
+            {
+                form.Show();
+                Ui.Pump(() => windows().Count == 1 && SettingsProvider.GetRecentFiles()[0] == first);
+                var recent = (ToolStripMenuItem)((ToolStripMenuItem)form.MainMenuStrip.Items[0]).DropDownItems[1];
+                recent.DropDownItems.Cast<ToolStripItem>().First(item => (string)item.Tag == second).PerformClick();
+                Ui.Pump(() => SettingsProvider.LastFile == second);
+
+                Assert.Equal(new[] { "mc2-main-second.mkv" }, windows());
+                Application.OpenForms.OfType<ContainerForm>().ToList().ForEach(window => window.Close());
+                form.Close();
+            }
+        }
+        finally
+        {
+            SettingsProvider.ClearRecentFiles();
+            SettingsProvider.LastFile = "";
         }
     }
 
@@ -53,5 +84,6 @@ public class StartTests
         Assert.Equal(50, MediaFileModel.GetProgress(progress, TimeSpan.FromSeconds(3)).Percentage);
         Assert.Equal(100, MediaFileModel.GetProgress(progress, TimeSpan.FromSeconds(1)).Percentage);
         Assert.Equal(0, MediaFileModel.GetProgress(progress, null).Percentage);
+        Assert.Equal("2.5x", new FfmpegProgressData("frame=   75 time=00:00:01.50 speed=2.5x").Speed);
     }
 }

@@ -13,12 +13,6 @@ namespace MediaConfig2.Tests;
 /// </summary>
 internal static class Ui
 {
-    static Ui()
-    {
-        // Log4NetComponents reads log4net.config from the current directory.
-        Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
-    }
-
     public static void Pump(Func<bool> done, int timeoutMs = 30000)
     {
         var watch = Stopwatch.StartNew();

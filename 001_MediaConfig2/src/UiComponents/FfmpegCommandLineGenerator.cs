@@ -51,10 +51,10 @@ namespace MediaConfig2.UiComponents
 
                 if (stream.NewTags.Count > 0)
                 {
-                    streamOneLine += $" -metadata:s:{stream.NewIndex}";
+                    // Each pair takes its own option; FFmpeg reads a second pair as an output file.
                     foreach (var tag in stream.NewTags)
                     {
-                        streamOneLine += $" {tag.Name}=\"{EscapeValue(tag.Value)}\"";
+                        streamOneLine += $" -metadata:s:{stream.NewIndex} {tag.Name}=\"{EscapeValue(tag.Value)}\"";
                     }
                 }
             }

@@ -61,7 +61,7 @@ namespace MediaConfig2.UiComponents
         /// </summary>
         public static void GetMediaFileData(string path, EventHandler<ProcessResultData> onLoaded, EventHandler<ProcessErrorData> onError)
         {
-            var arguments = $"-v error -print_format json -show_format -show_streams -sexagesimal \"{path}\"";
+            var arguments = $"-v error -print_format json -show_format -show_streams \"{path}\"";
             new FfmpegProcess("ffprobe", arguments, Encoding.GetEncoding(1251)).Execute(null,
                 result =>
                 {

@@ -13,13 +13,11 @@ namespace MediaConfigComponents.Components;
 /// </summary>
 public class Log4NetComponents
 {
-    private const string LOG4NET_CONFIGFILE = "log4net.config";
+    private static readonly string LOG4NET_CONFIGFILE = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log4net.config");
 
     public static string GetPath()
     {
         var doc = new XmlDocument();
-        // A relative name, so it resolves against the current directory, unlike Logger, which uses
-        // the base directory.
         doc.Load(LOG4NET_CONFIGFILE);
 
         // The file stores doubled backslashes; they are halved here and doubled back by

@@ -42,8 +42,8 @@ public static class MediaDataComponents
     public static List<MediaTagData> GetStreamMediaTags(JToken data)
     {
         var result = new List<MediaTagData>();
-        var tags = data["tags"] as JObject;
-        // A stream without tags leaves tags null, and this line then throws.
+        // A stream without tags gives no tags.
+        var tags = data["tags"] as JObject ?? new JObject();
         foreach (var property in tags.Properties())
         {
             var name = MediaFileComponents.Encode(property.Name);

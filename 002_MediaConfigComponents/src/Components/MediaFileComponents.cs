@@ -64,7 +64,7 @@ public class MediaFileComponents
             return new UTF32Encoding(true, true); //UTF-32BE
         }
 
-        // Without a recognised byte order mark the result is ASCII, not UTF-8.
-        return Encoding.ASCII;
+        // Without a recognised byte order mark the text is taken as UTF-8.
+        return Encoding.UTF8;
     }
 }

@@ -4,7 +4,7 @@ using Newtonsoft.Json.Linq;
 namespace MediaConfigComponents.Entities;
 
 /// <summary>
-/// Stream whose codec_type is "data"; it adds nothing to the base class.
+/// Stream whose codec_type is "data" or "attachment"; it adds nothing to the base class.
 /// </summary>
 internal class DvdStreamData : MediaStreamData
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Newtonsoft.Json.Linq;
 
@@ -29,7 +30,7 @@ public class MediaFileData
         Info = info;
 
         // Container is the upper-cased extension without its dot, e.g. "movie.mkv" becomes "MKV".
-        var extension = System.IO.Path.GetExtension(path);
+        var extension = System.IO.Path.GetExtension(path) ?? "";
         if (extension.StartsWith(".") && extension.Length > 1)
         {
             extension = extension.Substring(1);
@@ -39,9 +40,13 @@ public class MediaFileData
 
         foreach (var formatTag in format)
         {
-            // Only values in TimeSpan form are taken; a plain seconds value such as "5.3" is
-            // parsed as days by TimeSpan.TryParse; with repeated tags the last match wins.
-            if (formatTag.Name.ToLower() == "duration" && TimeSpan.TryParse(formatTag.Value, out var duration))
+            // A plain seconds value such as "5.3" is taken as seconds, any other value in TimeSpan
+            // form as it is; with repeated tags the last match wins.
+            if (formatTag.Name.ToLower() == "duration" && double.TryParse(formatTag.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds))
+            {
+                Duration = TimeSpan.FromSeconds(seconds);
+            }
+            else if (formatTag.Name.ToLower() == "duration" && TimeSpan.TryParse(formatTag.Value, out var duration))
             {
                 Duration = duration;
             }

@@ -89,13 +89,15 @@ public class MediaStreamData(MediaType type, int index, string codec, string bit
         {
             return new SubtitleStreamData(index, codec, bitRate, tags, stream);
         }
-        else if (codecType == "data")
+        else if (codecType == "data" || codecType == "attachment")
         {
+            // An attachment, such as an embedded font, is kept as a data stream, as FFmpeg lists
+            // its codecs among the data codecs.
             return new DvdStreamData(index, codec, bitRate, tags, stream);
         }
         else 
         {
-            // Any other codec_type, such as attachments, aborts the whole parse.
+            // Any other codec_type aborts the whole parse.
             throw new ApplicationException("Unkown media type");
         }
     }

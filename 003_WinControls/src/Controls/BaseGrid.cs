@@ -195,14 +195,16 @@ namespace WinControls.Controls
         
         /// <summary>
         /// An empty list leaves any existing menu in place; a non-empty one replaces the whole
-        /// strip.
+        /// strip, and OnContextMenuPopup runs each time the strip opens.
         /// </summary>
         protected void SetContextMenu(List<ToolStripMenuItem> contextMenu)
         {
             if (contextMenu.Count > 0)
             {
+                _grid.ContextMenuStrip?.Dispose();
                 _grid.ContextMenuStrip = new ContextMenuStrip();
                 _grid.ContextMenuStrip.Items.AddRange(contextMenu.ToArray());
+                _grid.ContextMenuStrip.Opening += OnContextMenuPopup;
             }
         }
 

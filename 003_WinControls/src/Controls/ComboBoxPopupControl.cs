@@ -48,6 +48,7 @@ namespace WinControls.Controls
             customListBox1.Items.Clear();
             foreach (var item in _items)
                 customListBox1.Items.Add(item);
+            customListBox1.SetHighlighted(_items.FindIndex(item => item.Id.Equals(_selectedItemId)));
         }
         
         protected override void OnLoad(object sender, EventArgs e)

@@ -64,7 +64,8 @@ namespace WinControls.Controls
         private void OnPopupClick(object sender, EventArgs e)
         {
             // A fresh popup is built on every click and sized to this control's width. The earlier
-            // instance is left without being unsubscribed.
+            // one is disposed with its list.
+            _popup?.Dispose();
             _comboBoxPopupControl = new ComboBoxPopupControl(ClientRectangle, _items, _selectedItemId);
             _popup = new PopupControl(_comboBoxPopupControl) { Resizable = false };
             _popup.Show(userControl11);

@@ -55,30 +55,29 @@ namespace WinControls.Controls
         {
             if (e.Index < 0)
                 return;
-            // Repeated draws of item 0 in an unchanged state are skipped.
-            if(ExessiveCall(e))
-                return;
             
-            var foreColor = new SolidBrush(Style.TextColor);
+            var foreColor = Style.TextColor;
             var backColor = Style.BackColor;
             
             if (e.Index == _highlightedIndex)
             {
-                foreColor = new SolidBrush(Style.SelectedTextColor);
+                foreColor = Style.SelectedTextColor;
                 backColor = Style.SelectedBackColor;
                 e = new DrawItemEventArgs(e.Graphics, e.Font, e.Bounds, e.Index, e.State, e.ForeColor, backColor);
             }
             if ((e.State & DrawItemState.Selected) == DrawItemState.Selected)
             {
-                foreColor = new SolidBrush(Style.SelectedTextColor);
+                foreColor = Style.SelectedTextColor;
                 backColor = Style.SelectedBackColor;
                 e = new DrawItemEventArgs(e.Graphics, e.Font, e.Bounds, e.Index, e.State, e.ForeColor, backColor);
             }
             
-            e.Graphics.FillRectangle(new SolidBrush(backColor), e.Bounds);
+            using var backBrush = new SolidBrush(backColor);
+            using var foreBrush = new SolidBrush(foreColor);
+            e.Graphics.FillRectangle(backBrush, e.Bounds);
             var bounds = e.Bounds;
             bounds.Offset(10, 5);
-            e.Graphics.DrawString(Items[e.Index].ToString(), e.Font, foreColor, bounds, StringFormat.GenericDefault);
+            e.Graphics.DrawString(Items[e.Index].ToString(), e.Font, foreBrush, bounds, StringFormat.GenericDefault);
         }
         
         /// <summary>

@@ -67,7 +67,7 @@ namespace WinControls.Controls
         {
             // This Graphics object only receives the smoothing settings; every line is drawn on
             // e.Graphics, which keeps its own defaults.
-            System.Drawing.Graphics graphics = this.CreateGraphics();
+            using System.Drawing.Graphics graphics = this.CreateGraphics();
             graphics.SmoothingMode = SmoothingMode.AntiAlias;
             graphics.TextRenderingHint = TextRenderingHint.AntiAliasGridFit;
             graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
@@ -78,8 +78,8 @@ namespace WinControls.Controls
                 // line; a thickness above one makes the two pens overlap.
                 case LineTypes.Type1:
                     {
-                        System.Drawing.Pen pen = new Pen(_color, _width);
-                        System.Drawing.Pen penWhite = new Pen(Color.White, _width);
+                        using System.Drawing.Pen pen = new Pen(_color, _width);
+                        using System.Drawing.Pen penWhite = new Pen(Color.White, _width);
                         e.Graphics.DrawLine(pen, new System.Drawing.Point(0, 0), new System.Drawing.Point(Size.Width, 0));
                         e.Graphics.DrawLine(penWhite, new System.Drawing.Point(0, 1), new System.Drawing.Point(Size.Width, 1));
                         break;
@@ -88,7 +88,7 @@ namespace WinControls.Controls
                     {
                         // Ignores the Color and Thickness properties and always draws a one-pixel
                         // grey line.
-                        Pen pen = new Pen(Color.FromArgb(221, 221, 221), 1);
+                        using Pen pen = new Pen(Color.FromArgb(221, 221, 221), 1);
                         e.Graphics.DrawLine(pen, new System.Drawing.Point(0, 0), new System.Drawing.Point(Size.Width, 0));
                         break;
                     }
@@ -96,14 +96,14 @@ namespace WinControls.Controls
                 // narrow and tall.
                 case LineTypes.Vertical:
                     {
-                        System.Drawing.Pen pen = new Pen(_color, _width);
+                        using System.Drawing.Pen pen = new Pen(_color, _width);
                         e.Graphics.DrawLine(pen, new System.Drawing.Point(0, 0), new System.Drawing.Point(0, Size.Height));
                         break;
                     }
                 // Same as Type1 but without the white line below.
                 case LineTypes.Type4:
                     {
-                        System.Drawing.Pen pen = new Pen(_color, _width);
+                        using System.Drawing.Pen pen = new Pen(_color, _width);
                         e.Graphics.DrawLine(pen, new System.Drawing.Point(0, 0), new System.Drawing.Point(Size.Width, 0));
                         break;
                     }

@@ -29,6 +29,8 @@ namespace WinControls.Controls
 
     protected override void Dispose(bool disposing)
     {
+      if (disposing)
+        this._timer?.Dispose();
       base.Dispose(disposing);
     }
 

@@ -31,9 +31,9 @@ namespace WinControls.Controls
       set
       {
         this._readOnly = value;
-        // While disabled the inner box stays read-only; the stored value takes effect when Enabled
-        // turns back on.
-        if (!this._enabled)
+        // While disabled, or after DisableInput, the inner box stays read-only; the stored value
+        // takes effect when Enabled turns back on.
+        if (!this._enabled || this._disabledInput)
           return;
         this.textBox1.ReadOnly = value;
         this.Redraw();
@@ -46,11 +46,11 @@ namespace WinControls.Controls
       set
       {
         this._enabled = value;
-        // Disabling forces read-only; re-enabling clears it only when ReadOnly is false, keeping
-        // both flags independent.
+        // Disabling forces read-only; re-enabling clears it only when ReadOnly is false and input
+        // was not disabled, keeping both flags independent.
         if (!this._enabled)
           this.textBox1.ReadOnly = true;
-        if (this._enabled && !this._readOnly)
+        if (this._enabled && !this._readOnly && !this._disabledInput)
           this.textBox1.ReadOnly = false;
         this.Redraw();
       }
@@ -210,10 +210,7 @@ namespace WinControls.Controls
       int height,
       BoundsSpecified specified)
     {
-      // Any height other than 28 is ignored; width and position changes pass through with height
-      // forced to 28.
-      if ((specified & BoundsSpecified.Height) != BoundsSpecified.None && height != 28)
-        return;
+      // Width and position changes pass through with height forced to 28.
       base.SetBoundsCore(x, y, width, 28, specified);
     }
 

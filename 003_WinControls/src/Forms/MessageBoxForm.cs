@@ -234,16 +234,20 @@ public class MessageBoxForm : BaseForm
     /// </summary>
     public static MessageBoxResult Show(Form initForm, string title, string description, MessageBoxIcons iconType, MessageBoxButtons buttons)
     {
-        var dialog = new MessageBoxForm(initForm, title, description, iconType, buttons);
-        dialog.ShowDialog();
-        return dialog.Result;
+        using (var dialog = new MessageBoxForm(initForm, title, description, iconType, buttons))
+        {
+            dialog.ShowDialog();
+            return dialog.Result;
+        }
     }
 
     public static MessageBoxResult Show(Form initForm, string title, string description, MessageBoxIcons iconType, MessageBoxButtons buttons, int width, int height)
     {
-        var dialog = new MessageBoxForm(initForm, title, description, iconType, buttons, width, height);
-        dialog.ShowDialog();
-        return dialog.Result;
+        using (var dialog = new MessageBoxForm(initForm, title, description, iconType, buttons, width, height))
+        {
+            dialog.ShowDialog();
+            return dialog.Result;
+        }
     }
 
     protected override void Dispose(bool disposing)

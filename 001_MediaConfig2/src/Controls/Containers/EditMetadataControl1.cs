@@ -146,10 +146,16 @@ namespace MediaConfig2.Controls.Containers {
                 return;
 
             EditedMediaTagData tag;
-            if (metadataGrid1.GetData().Count == 0)
+            List<EditedMediaTagData> rows = metadataGrid1.GetData();
+            if (rows.Count == 0)
                 tag = new EditedMediaTagData("Title", "Title", ""); 
-            else
-                tag = new EditedMediaTagData("NewTag", "NewTag", "");
+            else {
+                // Each row needs its own name, as the rows are told apart by OriginalName.
+                string name = "NewTag";
+                for (int i = 1; rows.Any(t => t.OriginalName == name || t.Name == name); i++)
+                    name = "NewTag" + i;
+                tag = new EditedMediaTagData(name, name, "");
+            }
             metadataGrid1.AddTag(tag);
         }
 

@@ -41,8 +41,8 @@ public partial class SettingsControl: BaseControl
       startPath = Directory.GetCurrentDirectory();
     }
 
-    // A relative entry is resolved against the current directory so the dialog opens there.
-    startPath = Path.GetFullPath(startPath);
+    // A relative entry is resolved against the application folder, as the log path is.
+    startPath = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, startPath));
     string path = "";
     
     using (var folderBrowser = new FolderBrowserDialog())

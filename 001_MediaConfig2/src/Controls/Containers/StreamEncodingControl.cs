@@ -159,12 +159,13 @@ namespace MediaConfig2.Controls.Containers
             var streamIndex = (Int32)comboboxControl1.SelectedItemId!;
             var stream = _mediaFileData.Streams.FirstOrDefault(s => s.Index == streamIndex)!;
 
-            var origCodec = CodecsCache.Instance.Get().FirstOrDefault(c => c.Type == stream.Type && c.Id == stream.Codec)!;
+            var origCodec = CodecsCache.Instance.Get().FirstOrDefault(c => c.Type == stream.Type && c.Id == stream.Codec);
 
-            var newCodec = CodecsCache.Instance.Get().FirstOrDefault(c => c.Type == stream.Type && c.Id == (String)dropdownControl1.SelectedItem.Id)!;
+            var newCodec = CodecsCache.Instance.Get().FirstOrDefault(c => c.Type == stream.Type && c.Id == (String)dropdownControl1.SelectedItem.Id);
 
-            // Codecs are compared by Id within the stream's media type.
-            if (newCodec.Id == origCodec.Id)
+            // Codecs are compared by Id within the stream's media type. A codec missing from the
+            // cache is offered alone, so picking it changes nothing.
+            if (newCodec?.Id == origCodec?.Id)
             {
                 ShowConversion(false);
                 if (_changesByStreamIndex.ContainsKey(streamIndex))

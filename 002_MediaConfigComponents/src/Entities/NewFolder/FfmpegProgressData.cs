@@ -89,13 +89,8 @@ public class FfmpegProgressData
             return null;
         }
 
-        // A key that is the last token on the line gives null, even when its value is attached.
+        // A key that is the last token on the line gives its attached value, or null without one.
         var sizeParts = source.Substring(attributeIndex).Split(' ');
-        if (sizeParts.Length < 2)
-        {
-            return null;
-        }
-
         var value = sizeParts[0].Trim();
         if (value.Length > name.Length + 1)
         {

@@ -14,10 +14,10 @@ namespace WinControls.Controls.WebControls
     public class TabControl : WebControl
     {
         /// <summary>
-        /// Holds whatever list was last passed to LoadData; it stays null until then, so
-        /// SetSelected, UpdateData and a click callback need LoadData to have run first.
+        /// Holds whatever list was last passed to LoadData; it stays empty until then, so a click
+        /// on the page's built-in tabs raises Click without a SelectedItem.
         /// </summary>
-        private List<TabItem> _items;
+        private List<TabItem> _items = new List<TabItem>();
         public event EventHandler<NavigationMenuControl.NavMenuArgs> Click;
 
         public TabItem SelectedItem { get; private set; }
@@ -95,7 +95,7 @@ namespace WinControls.Controls.WebControls
         {
             var css = @"";
             css += "html,body {";
-            css += "height: 100 %;";
+            css += "height: 100%;";
             css += "margin: 0;";
             css += "overflow: hidden;";
             css += "font-family: \"SF Pro Text\",\"SF Pro Icons\",\"Helvetica Neue\",\"Helvetica\",\"Arial\",\"sans-serif\";";
@@ -197,8 +197,9 @@ namespace WinControls.Controls.WebControls
                     index = 1;
 
                 // Backslashes are escaped before quotes so the backslashes added for the quotes
-                // are not doubled; a null text becomes ''.
-                var text = (tab.Text ?? string.Empty).Replace("\\", "\\\\").Replace("'", "\\'");
+                // are not doubled, and line breaks so they don't end the literal; a null text
+                // becomes ''.
+                var text = (tab.Text ?? string.Empty).Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n");
                 builder.Append(string.Format("[{0},'{1}']", tab.Id, text));
             }
             builder.Append("]");
