@@ -210,7 +210,10 @@ namespace WinControls.Controls
       int height,
       BoundsSpecified specified)
     {
-      // Width and position changes pass through with height forced to 28.
+      // Any height other than 28 is ignored; width and position changes pass through with height
+      // forced to 28.
+      if ((specified & BoundsSpecified.Height) != BoundsSpecified.None && height != 28)
+        return;
       base.SetBoundsCore(x, y, width, 28, specified);
     }
 
