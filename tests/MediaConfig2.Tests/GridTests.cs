@@ -22,12 +22,8 @@ public class GridTests
 
     private class TestMetadataGrid : MetadataGrid
     {
-        public List<ContextMenuItem> RowMenu(int id) => OnContextMenu(id);
-    }
-
-    private class TestMenuGrid : MetadataGrid
-    {
         public int Popups;
+        public List<ContextMenuItem> RowMenu(int id) => OnContextMenu(id);
         public ContextMenuStrip Menu()
         {
             SetContextMenu(new List<ToolStripMenuItem> { new ToolStripMenuItem("Edit") });
@@ -172,7 +168,7 @@ public class GridTests
     [Fact]
     public void GridMenuRunsItsPopupHookWhenItOpens()
     {
-        var grid = new TestMenuGrid();
+        var grid = new TestMetadataGrid();
         var menu = grid.Menu();
         menu.Show(Point.Empty);
         menu.Close();
