@@ -1,6 +1,6 @@
 using MediaConfig2.UiComponents;
 using MediaConfigComponents.Components;
-using MediaConfigComponents.Entities.NewFolder;
+using MediaConfigComponents.Entities;
 using Newtonsoft.Json.Linq;
 using WinControls.Controls;
 using WinControls.Forms;

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 
-namespace MediaConfigComponents.Entities.NewFolder;
+namespace MediaConfigComponents.Entities;
 
 /// <summary>
 /// Parsed fields of one encoder progress line; any field absent from the line stays null.

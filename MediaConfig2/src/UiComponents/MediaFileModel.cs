@@ -3,7 +3,6 @@ using System.Text.RegularExpressions;
 using MediaConfig2.Entities;
 using MediaConfigComponents.Components;
 using MediaConfigComponents.Entities;
-using MediaConfigComponents.Entities.NewFolder;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using WinControls.Components;
