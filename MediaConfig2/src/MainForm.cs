@@ -244,7 +244,7 @@ public class MainForm : WinControls.Forms.BaseForm
 
     public static void OpenMediaFileForm(Form parent, string path)
     {
-        var control = new DataBrowserControl(typeof(MediaFileControl1), path);
+        var control = new DataBrowserControl(typeof(MediaFileControl), path);
 
         new ContainerForm(parent, control, "MediaFileControl", string.Empty, ContainerForm.Type.Normal).Show();
     }

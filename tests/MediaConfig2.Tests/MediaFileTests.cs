@@ -14,11 +14,11 @@ namespace MediaConfig2.Tests;
 
 public class MediaFileTests
 {
-    private static ContainerForm Open(string path, out MediaFileControl1 control, out StreamsSelectorGrid grid)
+    private static ContainerForm Open(string path, out MediaFileControl control, out StreamsSelectorGrid grid)
     {
-        var browser = new DataBrowserControl(typeof(MediaFileControl1), path);
+        var browser = new DataBrowserControl(typeof(MediaFileControl), path);
         var form = Ui.Show(browser);
-        control = Ui.Find<MediaFileControl1>(browser);
+        control = Ui.Find<MediaFileControl>(browser);
         grid = Ui.Find<StreamsSelectorGrid>(control);
         var streams = grid;
         Ui.Pump(() => streams.RowsCount == 4);
@@ -59,8 +59,8 @@ public class MediaFileTests
     {
         using (var form = Open(Ui.MakeSample("window"), out var control, out var grid))
         {
-            var scope = (int)typeof(MediaFileControl1).GetField("_scopeId", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(control);
-            var metadata = Ui.Find<EditMetadataControl1>(control);
+            var scope = (int)typeof(MediaFileControl).GetField("_scopeId", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(control);
+            var metadata = Ui.Find<EditMediaMetadataControl>(control);
             var encoding = Ui.Find<StreamEncodingControl>(control);
 
             EventBroker.Fire(scope, 1, new EventArgsBase(new Dictionary<int, List<EditedMediaTagData>>
@@ -86,7 +86,7 @@ public class MediaFileTests
     {
         using (var form = Open(Ui.MakeSample("edit-open"), out var control, out _))
         {
-            var metadata = Ui.Find<EditMetadataControl1>(control);
+            var metadata = Ui.Find<EditMediaMetadataControl>(control);
             var grid = Ui.Find<DataGridView>(Ui.Find<MetadataGrid>(metadata));
             metadata.SelectStream(1);
             var language = grid.Rows.Cast<DataGridViewRow>().Single(row => (string)row.Cells[((int)Column.Name).ToString()].Value == "language");
@@ -107,7 +107,7 @@ public class MediaFileTests
     {
         using (var form = Open(Ui.MakeSample("add-tags"), out var control, out _))
         {
-            var metadata = Ui.Find<EditMetadataControl1>(control);
+            var metadata = Ui.Find<EditMediaMetadataControl>(control);
             var add = metadata.Controls.Find("pictureBox1", true)[0];
             var onClick = typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance);
             onClick.Invoke(add, new object[] { EventArgs.Empty });
@@ -135,7 +135,7 @@ public class MediaFileTests
         timer.Start();
         try
         {
-            Ui.Show(new DataBrowserControl(typeof(MediaFileControl1), path)).Close();
+            Ui.Show(new DataBrowserControl(typeof(MediaFileControl), path)).Close();
             // A later probe of the same file answers after the window's own.
             Ui.Probe(path);
             var until = DateTime.Now.AddMilliseconds(500);
@@ -197,7 +197,7 @@ public class MediaFileTests
             new EditedMediaTagData("NewTag", "NewTag", "")
         };
 
-        var difference = EditMetadataControl1.GetDifference(original, latest).Select(t => $"{t.OriginalName}>{t.Name}={t.Value}:{t.Deleted}");
+        var difference = EditMediaMetadataControl.GetDifference(original, latest).Select(t => $"{t.OriginalName}>{t.Name}={t.Value}:{t.Deleted}");
 
         Assert.Equal(new[] { "comment>comment=d:False", "NewTag>NewTag=:False", "language>language=eng:True" }, difference);
     }

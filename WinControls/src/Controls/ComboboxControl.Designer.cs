@@ -6,12 +6,12 @@ namespace WinControls.Controls
     public partial class ComboboxControl
     {
         private System.Windows.Forms.PictureBox pictureBox1;
-        private WinControls.Controls.ComboLabelControl userControl11;
+        private WinControls.Controls.ComboLabelControl comboLabelControl1;
 
         private void InitializeComponent()
         {
             pictureBox1 = new PictureBox();
-            userControl11 = new WinControls.Controls.ComboLabelControl();
+            comboLabelControl1 = new WinControls.Controls.ComboLabelControl();
             ((System.ComponentModel.ISupportInitialize)(pictureBox1)).BeginInit();
             SuspendLayout();
             // 
@@ -26,20 +26,20 @@ namespace WinControls.Controls
             pictureBox1.TabIndex = 4;
             pictureBox1.TabStop = false;
             // 
-            // userControl11
+            // comboLabelControl1
             // 
-            userControl11.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            userControl11.Location = new System.Drawing.Point(0, 0);
-            userControl11.Name = "userControl11";
-            userControl11.Size = new System.Drawing.Size(262, 28);
-            userControl11.TabIndex = 5;
+            comboLabelControl1.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            comboLabelControl1.Location = new System.Drawing.Point(0, 0);
+            comboLabelControl1.Name = "comboLabelControl1";
+            comboLabelControl1.Size = new System.Drawing.Size(262, 28);
+            comboLabelControl1.TabIndex = 5;
             // 
             // ComboboxControl
             // 
             AutoScaleDimensions = new System.Drawing.SizeF(7F, 15F);
             AutoScaleMode = AutoScaleMode.Font;
             Controls.Add(pictureBox1);
-            Controls.Add(userControl11);
+            Controls.Add(comboLabelControl1);
             Name = "ComboboxControl";
             Size = new System.Drawing.Size(262, 28);
             ((System.ComponentModel.ISupportInitialize)(pictureBox1)).EndInit();

@@ -47,7 +47,7 @@ namespace WinControls.Controls
                 // Ids are matched by Equals, so boxed values of the same type compare by value. A
                 // null item Id throws here.
                 if (item.Id.Equals(_selectedItemId))
-                    userControl11.Text = item.Text;
+                    comboLabelControl1.Text = item.Text;
             }
         }
         
@@ -55,9 +55,9 @@ namespace WinControls.Controls
         {
             base.OnLoad(this, e);
             
-            userControl11.Click += OnPopupClick;
+            comboLabelControl1.Click += OnPopupClick;
             pictureBox1.Click += OnPopupClick;
-            userControl11.Cursor = Cursors.Arrow;
+            comboLabelControl1.Cursor = Cursors.Arrow;
             pictureBox1.Cursor = Cursors.Arrow;
         }
  
@@ -68,7 +68,7 @@ namespace WinControls.Controls
             _popup?.Dispose();
             _comboBoxPopupControl = new ComboBoxPopupControl(ClientRectangle, _items, _selectedItemId);
             _popup = new PopupControl(_comboBoxPopupControl) { Resizable = false };
-            _popup.Show(userControl11);
+            _popup.Show(comboLabelControl1);
             _comboBoxPopupControl.SelectedEvent += OnSelected;
         }
         
@@ -79,7 +79,7 @@ namespace WinControls.Controls
             // Only the id is stored; the text comes from the chosen item so the label matches it
             // at once.
             _selectedItemId = _comboBoxPopupControl.Selected.Id;
-            userControl11.Text = item.Text;
+            comboLabelControl1.Text = item.Text;
             
             SelectedIndexChanged?.Invoke(this, EventArgs.Empty);
         }

@@ -19,7 +19,7 @@ public class MessageBoxForm : BaseForm
     public MessageBoxResult Result;
 
     private IContainer components;
-    private MessageBoxWebControl1 messageBoxWebControl1;
+    private MessageBoxWebControl messageBoxWebControl1;
     private Button button3;
     private Button button2;
     private Button button1;
@@ -267,7 +267,7 @@ public class MessageBoxForm : BaseForm
         button2 = new Button();
         button1 = new Button();
         pictureBox1 = new PictureBox();
-        messageBoxWebControl1 = new MessageBoxWebControl1();
+        messageBoxWebControl1 = new MessageBoxWebControl();
         pictureBox2 = new PictureBox();
         ((ISupportInitialize)(pictureBox1)).BeginInit();
         ((ISupportInitialize)(pictureBox2)).BeginInit();

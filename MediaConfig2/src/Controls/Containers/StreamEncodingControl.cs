@@ -25,7 +25,7 @@ namespace MediaConfig2.Controls.Containers
         private Dictionary<Int32, String> _changesByStreamIndex;
         private Int32 _mediaFileControlScopeId;
         private MediaFileData _mediaFileData;
-        private MediaFileControl1? _parent;
+        private MediaFileControl? _parent;
 
         private IContainer? components = null;
         private ComboboxControl comboboxControl1;
@@ -40,7 +40,7 @@ namespace MediaConfig2.Controls.Containers
             InitializeComponent();
         }
 
-        public StreamEncodingControl(MediaFileControl1 parent, Int32 mediaFileControlScopeId, MediaFileData mediaFileData) : this()
+        public StreamEncodingControl(MediaFileControl parent, Int32 mediaFileControlScopeId, MediaFileData mediaFileData) : this()
         {
             _parent = parent;
             _mediaFileControlScopeId = mediaFileControlScopeId;

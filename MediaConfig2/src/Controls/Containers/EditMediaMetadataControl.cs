@@ -9,7 +9,7 @@ using WinControls.Controls;
 
 namespace MediaConfig2.Controls.Containers {
 
-    public partial class EditMetadataControl1 : BaseControl {
+    public partial class EditMediaMetadataControl : BaseControl {
 
         #region Variables
         int _mediaFileControlScopeId;
@@ -28,14 +28,14 @@ namespace MediaConfig2.Controls.Containers {
 
         #region Constructors
 
-        protected EditMetadataControl1() {
+        protected EditMediaMetadataControl() {
             InitializeComponent();
 
             pictureBox1.Cursor = Cursors.Hand;
             new ToolTip().SetToolTip(pictureBox1, "Create meta data");
         }
 
-        public EditMetadataControl1(int mediaFileControlScopeId, MediaFileData mediaFileData) : this() {
+        public EditMediaMetadataControl(int mediaFileControlScopeId, MediaFileData mediaFileData) : this() {
             _mediaFileControlScopeId = mediaFileControlScopeId;
             _mediaFileData = mediaFileData;
             _changedTagsByStreamIndex = new Dictionary<int, List<EditedMediaTagData>>();

@@ -12,7 +12,7 @@ namespace MediaConfig2.Controls.Containers
     /// The window of one media file: probes it, then joins the stream grid, the metadata and codec
     /// editors on one event scope, and converts the file with the choices made.
     /// </summary>
-    public class MediaFileControl1 : BaseControl
+    public class MediaFileControl : BaseControl
     {
         /// <summary>
         /// Event ids that the parts fire on this control's scope.
@@ -34,10 +34,10 @@ namespace MediaConfig2.Controls.Containers
         private Dictionary<int, List<MetadataGrid.EditedMediaTagData>> _changedMetadata;
         private Dictionary<int, string> _encoding;
 
-        private EditMetadataControl1 editMetadataControl1;
+        private EditMediaMetadataControl editMediaMetadataControl1;
         private StreamEncodingControl streamEncodingControl1;
 
-        public MediaFileControl1(string path)
+        public MediaFileControl(string path)
         {
             _path = path;
             _scopeId = EventBroker.GenerateScopeId();
@@ -92,9 +92,9 @@ namespace MediaConfig2.Controls.Containers
             streamsSelectorGrid1.LoadData(_mediaFileData.Streams);
             _streamsData = streamsSelectorGrid1.GetData();
 
-            editMetadataControl1 = new EditMetadataControl1(_scopeId, _mediaFileData) { Dock = DockStyle.Fill };
-            tabPageMetadata.Controls.Add(editMetadataControl1);
-            _changedMetadata = editMetadataControl1.GetData();
+            editMediaMetadataControl1 = new EditMediaMetadataControl(_scopeId, _mediaFileData) { Dock = DockStyle.Fill };
+            tabPageMetadata.Controls.Add(editMediaMetadataControl1);
+            _changedMetadata = editMediaMetadataControl1.GetData();
 
             streamEncodingControl1 = new StreamEncodingControl(this, _scopeId, _mediaFileData) { Dock = DockStyle.Fill };
             tabPageCodecs.Controls.Add(streamEncodingControl1);
@@ -170,7 +170,7 @@ namespace MediaConfig2.Controls.Containers
         private void OnStreamEditMetadata(EventArgsBase args)
         {
             tabControl1.SelectedTab = tabPageMetadata;
-            editMetadataControl1.SelectStream((int)args.Argument);
+            editMediaMetadataControl1.SelectStream((int)args.Argument);
         }
 
         private void OnInfoClick(object? sender, EventArgs e)
@@ -246,7 +246,7 @@ namespace MediaConfig2.Controls.Containers
         {
             ((ContainerForm)ParentForm).PreventClosing = running;
             streamsSelectorGrid1.Enabled = !running;
-            editMetadataControl1.SetEnabled(!running);
+            editMediaMetadataControl1.SetEnabled(!running);
             streamEncodingControl1.SetEnabled(!running);
             buttonConvert.Enabled = !running;
         }
@@ -376,7 +376,7 @@ namespace MediaConfig2.Controls.Containers
             labelProgress.Name = "labelProgress";
             labelProgress.Size = new Size(662, 20);
             // 
-            // MediaFileControl1
+            // MediaFileControl
             // 
             AutoScaleDimensions = new SizeF(7F, 15F);
             AutoScaleMode = AutoScaleMode.Font;
@@ -393,7 +393,7 @@ namespace MediaConfig2.Controls.Containers
             Controls.Add(progressBar1);
             Controls.Add(labelProgress);
             MinimumSize = new Size(700, 600);
-            Name = "MediaFileControl1";
+            Name = "MediaFileControl";
             Size = new Size(894, 700);
             tabControl1.ResumeLayout(false);
             ResumeLayout(false);

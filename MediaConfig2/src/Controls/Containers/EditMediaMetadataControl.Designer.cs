@@ -1,6 +1,6 @@
 namespace MediaConfig2.Controls.Containers {
 
-    partial class EditMetadataControl1 {
+    partial class EditMediaMetadataControl {
 
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.PictureBox pictureBox1;
@@ -45,14 +45,14 @@ namespace MediaConfig2.Controls.Containers {
             comboboxControl1.Size = new System.Drawing.Size(646, 33);
             comboboxControl1.TabIndex = 20;
             // 
-            // EditMetadataControl1
+            // EditMediaMetadataControl
             // 
             AutoScaleDimensions = new System.Drawing.SizeF(7F, 15F);
             AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             Controls.Add(pictureBox1);
             Controls.Add(metadataGrid1);
             Controls.Add(comboboxControl1);
-            Name = "EditMetadataControl1";
+            Name = "EditMediaMetadataControl";
             Size = new System.Drawing.Size(673, 438);
             ((System.ComponentModel.ISupportInitialize)pictureBox1).EndInit();
             ResumeLayout(false);

@@ -5,7 +5,7 @@ namespace WinControls.Controls.WebControls.Internal
     /// <summary>
     /// A message panel showing title, description and stamp; it sends no callbacks.
     /// </summary>
-    public class MessageBoxWebControl1 : WebControl
+    public class MessageBoxWebControl : WebControl
     {
         public void LoadData(string title, string description, string stamp)
         {
