@@ -212,9 +212,9 @@ namespace WinControls.Controls
     {
       // Any height other than 28 is ignored; width and position changes pass through with height
       // forced to 28.
-      if ((specified & BoundsSpecified.Height) != BoundsSpecified.None && height != 28)
+      if ((specified & BoundsSpecified.Height) != BoundsSpecified.None && height != DEFAULT_CONTROL_HEIGHT)
         return;
-      base.SetBoundsCore(x, y, width, 28, specified);
+      base.SetBoundsCore(x, y, width, DEFAULT_CONTROL_HEIGHT, specified);
     }
 
     protected override void Dispose(bool disposing)

@@ -24,17 +24,17 @@ public abstract class _BaseForm : Form
         if (DesignMode)
             return;
 
-        EventBroker.Fire(100001, new EventArgsBase(FormId));
-        EventBroker.Subscribe(100002, OnCloseForm);
-        EventBroker.Subscribe(100003, OnActivateForm);
+        EventBroker.Fire((int)UiFormEvents.FormCreated, new EventArgsBase(FormId));
+        EventBroker.Subscribe((int)UiFormEvents.CloseForm, OnCloseForm);
+        EventBroker.Subscribe((int)UiFormEvents.ActivateForm, OnActivateForm);
         FormClosing += OnClose;
         OnLoad(sender, e);
     }
 
     protected virtual void OnClose(object sender, FormClosingEventArgs e)
     {
-        EventBroker.Unsubscribe(100002, OnCloseForm);
-        EventBroker.Unsubscribe(100003, OnActivateForm);
+        EventBroker.Unsubscribe((int)UiFormEvents.CloseForm, OnCloseForm);
+        EventBroker.Unsubscribe((int)UiFormEvents.ActivateForm, OnActivateForm);
     }
 
     private void OnCloseForm(EventArgsBase obj)

@@ -114,7 +114,7 @@ namespace MediaConfig2.Controls.Containers {
                     _changedTagsByStreamIndex.Add(streamIndex, changedValues);
             }
             // Listeners get the whole dictionary on every edit, not only the entry just changed.
-            Fire(_mediaFileControlScopeId, 1, new WinControls.Components.EventArgsBase(_changedTagsByStreamIndex));
+            Fire(_mediaFileControlScopeId, MediaFileControl.EventType.MetadataEdited, new WinControls.Components.EventArgsBase(_changedTagsByStreamIndex));
         }
 
 

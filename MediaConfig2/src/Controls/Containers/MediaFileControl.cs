@@ -17,7 +17,7 @@ namespace MediaConfig2.Controls.Containers
         /// <summary>
         /// Event ids that the parts fire on this control's scope.
         /// </summary>
-        private static class EventType
+        internal static class EventType
         {
             public const int MetadataEdited      = 1;
             public const int StreamEdited        = 2;

@@ -14,7 +14,8 @@ namespace MediaConfig2.Controls.Containers
 
     /// <summary>
     /// Edits the planned codec for each stream of one media file. Only streams whose chosen codec
-    /// differs from their original are kept, and each edit fires event 4 on the scope with the map.
+    /// differs from their original are kept, and each edit fires EncodingEdited on the scope with
+    /// the map.
     /// </summary>
     public class StreamEncodingControl : BaseControl
     {
@@ -49,7 +50,7 @@ namespace MediaConfig2.Controls.Containers
 
         /// <summary>
         /// Starts over on the stream whose Index is 0 and throws ApplicationException if the file
-        /// has none. Pending changes are dropped without firing event 4.
+        /// has none. Pending changes are dropped without firing EncodingEdited.
         /// </summary>
         public void Reset()
         {
@@ -73,7 +74,7 @@ namespace MediaConfig2.Controls.Containers
 
         /// <summary>
         /// Returns the live map, not a copy, so later edits show through it. The same instance
-        /// travels in event 4.
+        /// travels in EncodingEdited.
         /// </summary>
         public Dictionary<Int32, String> GetData()
         {
@@ -99,7 +100,7 @@ namespace MediaConfig2.Controls.Containers
                     OnStreamChanged(null, EventArgs.Empty);
                 }
 
-                EventBroker.Fire(_mediaFileControlScopeId, 4, new EventArgsBase(_changesByStreamIndex));
+                EventBroker.Fire(_mediaFileControlScopeId, MediaFileControl.EventType.EncodingEdited, new EventArgsBase(_changesByStreamIndex));
             }
         }
 
@@ -189,7 +190,7 @@ namespace MediaConfig2.Controls.Containers
             }
 
             // Fired on every codec selection, even when the map is unchanged.
-            EventBroker.Fire(_mediaFileControlScopeId, 4, new EventArgsBase(_changesByStreamIndex));
+            EventBroker.Fire(_mediaFileControlScopeId, MediaFileControl.EventType.EncodingEdited, new EventArgsBase(_changesByStreamIndex));
         }
 
         /// <summary>
