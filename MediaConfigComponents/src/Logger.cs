@@ -2,7 +2,6 @@ using log4net;
 using log4net.Config;
 using System;
 using System.IO;
-using System.Reflection;
 
 namespace MediaConfigComponents;
 
@@ -19,7 +18,6 @@ public static class Logger
     /// </summary>
     static Logger()
     {
-        var path = Assembly.GetExecutingAssembly().Location;
         XmlConfigurator.Configure(new FileInfo(AppDomain.CurrentDomain.BaseDirectory + "log4net.config"));
     }
  

@@ -78,9 +78,7 @@ namespace MediaConfig2.UiComponents
                 return new string[0];
             }
 
-            var files = ((string)Settings["RecentFiles"]).Split(';');
-
-            return files;
+            return ((string)Settings["RecentFiles"]).Split(';');
         }
 
         public static void ClearRecentFiles()

@@ -25,7 +25,7 @@ namespace WinControls.Controls
 
     public override string Text
     {
-      get => (string) richTextBox1.Text;
+      get => richTextBox1.Text;
       set => richTextBox1.Text = value;
     }
 

@@ -49,7 +49,7 @@ namespace WinControls.Controls
       this.textSearch.WebBehavior = true;
       this.pictureBox1.Anchor = AnchorStyles.Top | AnchorStyles.Right;
       this.pictureBox1.BackColor = System.Drawing.SystemColors.Window;
-      this.pictureBox1.Image = (System.Drawing.Image) Resources.close;
+      this.pictureBox1.Image = Resources.close;
       this.pictureBox1.Location = new System.Drawing.Point(168, 6);
       this.pictureBox1.Name = "pictureBox1";
       this.pictureBox1.Size = new System.Drawing.Size(15, 15);

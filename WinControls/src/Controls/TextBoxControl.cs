@@ -21,7 +21,7 @@ namespace WinControls.Controls
     protected TextBox textBox1;
     public override string Text
     {
-      get => (string) textBox1.Text;
+      get => textBox1.Text;
       set => textBox1.Text = value;
     }
 

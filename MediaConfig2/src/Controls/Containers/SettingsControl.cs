@@ -114,8 +114,7 @@ public partial class SettingsControl: BaseControl
     }
     
     SettingsProvider.Save();
-    var t = (string)ver.Result;
-    EventBroker.Fire((int)EventBroker.Events.FFmpegVersionRetrievedEvent, new EventArgsBase(t));
+    EventBroker.Fire((int)EventBroker.Events.FFmpegVersionRetrievedEvent, new EventArgsBase(ver.Result));
 
     string path = textBoxControl2.Text.Trim();
     if (string.IsNullOrEmpty(path))

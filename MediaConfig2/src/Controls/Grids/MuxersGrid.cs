@@ -54,7 +54,7 @@ namespace MediaConfig2.Controls.Grids
             {
                 List<CellData> cells = GenerateCellData(item);
                 // The item is passed as the row tag, which is what SelectedItem casts back.
-                RowData row   = new RowData(id++, cells, (WinControls.Controls.RowStyle)null, item);
+                RowData row   = new RowData(id++, cells, null, item);
                 AddRow(row);
             }
             

@@ -89,8 +89,7 @@ namespace WinControls.Controls.WebControls
         /// </summary>
         protected override string GenerateCss()
         {
-            string css = "html,body {height: 100%;margin: 0;overflow: hidden;font-family: \"SF Pro Text\",\"SF Pro Icons\",\"Helvetica Neue\",\"Helvetica\",\"Arial\",sans-serif;padding-top: 5px;}table {border: none; border-collapse: collapse;}#tbl td {padding-left: 10px;padding-top: 2px; padding-right: 100px; padding-bottom: 2px;}a.item {text-decoration: none; cursor: pointer; font-size: 12px; display: block; color:#333; white-space: nowrap;}a.item:hover {color: #0088CC;}";
-            return css;
+            return "html,body {height: 100%;margin: 0;overflow: hidden;font-family: \"SF Pro Text\",\"SF Pro Icons\",\"Helvetica Neue\",\"Helvetica\",\"Arial\",sans-serif;padding-top: 5px;}table {border: none; border-collapse: collapse;}#tbl td {padding-left: 10px;padding-top: 2px; padding-right: 100px; padding-bottom: 2px;}a.item {text-decoration: none; cursor: pointer; font-size: 12px; display: block; color:#333; white-space: nowrap;}a.item:hover {color: #0088CC;}";
         }
 
         /// <summary>

@@ -21,14 +21,12 @@ namespace WinControls.Controls.WebControls
 
         protected override string GenerateCss()
         {
-            var css = ""; 
-            return css;
+            return "";
         }
 
         protected override string GenerateScript()
         {
-            var script = "";
-            return script;
+            return "";
         }
 
         protected override void OnDocumentCompleted()
