@@ -30,7 +30,7 @@ namespace MediaConfig2.UiComponents
             // Progress captures the calling thread's synchronization context here. Creating it on
             // the worker instead would raise events on the pool.
             _progress = new Progress<CustomProgressData>();
-            _progress.ProgressChanged += OnProgessChanged;
+            _progress.ProgressChanged += OnProgressChanged;
 
             try
             {
@@ -60,7 +60,7 @@ namespace MediaConfig2.UiComponents
             });
         }
 
-        private void OnProgessChanged(object? sender, CustomProgressData data)
+        private void OnProgressChanged(object? sender, CustomProgressData data)
         {
             _eventHandler?.Invoke(data.EventType, data.Data);
         }

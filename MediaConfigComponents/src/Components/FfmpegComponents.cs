@@ -53,26 +53,26 @@ public class FfmpegComponents
     public static List<ContainerData> ParseContainers(string str)
     {
         var lines = Regex.Split(str, "\r\n|\r|\n");
-        var x = 0;
-        while (!lines[x].Contains(" --"))
+        var separatorLine = 0;
+        while (!lines[separatorLine].Contains(" --"))
         {
-            x++;
+            separatorLine++;
             // A list without a separator line throws here instead of running past the end.
-            if (x == lines.Length)
+            if (separatorLine == lines.Length)
             {
                 throw new ApplicationException("Failed to read containers data.");
             }
         }
 
         var result = new List<ContainerData>();
-        for (var i = x + 1; i < lines.Length; i++)
+        for (var i = separatorLine + 1; i < lines.Length; i++)
         {
             var line = lines[i];
             if (!String.IsNullOrEmpty(line))
             {
                 // The first three columns are the flag field; the name runs up to the next space.
                 var index = 3;
-                var containerData = line.Substring(0, index).Trim();
+                var flags = line.Substring(0, index).Trim();
                 // The added space ends the name of a row that has no description (" D  libcdio"),
                 // which then gets an empty one.
                 line = line.Substring(index + 1).Trim() + " ";
@@ -83,8 +83,8 @@ public class FfmpegComponents
 
                 var description = line.Trim();
 
-                var decoding = ParseContainerDecoding(containerData);
-                var encoding = ParseContainerEncoding(containerData);
+                var decoding = ParseContainerDecoding(flags);
+                var encoding = ParseContainerEncoding(flags);
 
                 result.Add(new ContainerData(container, description, decoding, encoding));
             }
@@ -96,14 +96,14 @@ public class FfmpegComponents
     /// <summary>
     /// Flags are searched anywhere in the flag field instead of at a fixed column.
     /// </summary>
-    static bool ParseContainerDecoding(string containerData)
+    static bool ParseContainerDecoding(string flags)
     {
-        return containerData.Contains('D');
+        return flags.Contains('D');
     }
 
-    static bool ParseContainerEncoding(string containerData)
+    static bool ParseContainerEncoding(string flags)
     {
-        return containerData.Contains('E');
+        return flags.Contains('E');
     }
 
     /// <summary>
@@ -112,25 +112,25 @@ public class FfmpegComponents
     public static List<CodecData> ParseCodecs(string str)
     {
         var lines = Regex.Split(str, "\r\n|\r|\n");
-        var x = 0;
-        while (lines[x] != " -------")
+        var separatorLine = 0;
+        while (lines[separatorLine] != " -------")
         {
-            x++;
-            if (x == lines.Length)
+            separatorLine++;
+            if (separatorLine == lines.Length)
             {
                 throw new ApplicationException("Failed to read codecs data.");
             }
         }
 
         var result = new List<CodecData>();
-        for (var i = x + 1; i < lines.Length; i++)
+        for (var i = separatorLine + 1; i < lines.Length; i++)
         {
             // Rows are trimmed, so the first token is the flag field whatever its width.
             var line = lines[i].Trim();
             if (!String.IsNullOrEmpty(line))
             {
                 var index = line.IndexOf(' ');
-                var codecData = line.Substring(0, index).Trim();
+                var flags = line.Substring(0, index).Trim();
                 line = line.Substring(index + 1).Trim();
 
                 index = line.IndexOf(' ');
@@ -139,9 +139,9 @@ public class FfmpegComponents
 
                 var description = line.Trim();
 
-                var type = ParseCodecType(codecData);
-                var decoding = ParseCodecDecoding(codecData);
-                var encoding = ParseCodecEncoding(codecData);
+                var type = ParseCodecType(flags);
+                var decoding = ParseCodecDecoding(flags);
+                var encoding = ParseCodecEncoding(flags);
 
                 result.Add(new CodecData(type, codec, description, decoding, encoding));
             }
@@ -153,9 +153,9 @@ public class FfmpegComponents
     /// <summary>
     /// The third flag character gives the type; anything other than V, A or S maps to Mjpeg.
     /// </summary>
-    static MediaType ParseCodecType(string codecData)
+    static MediaType ParseCodecType(string flags)
     {
-        var str = codecData.Substring(2, 1);
+        var str = flags.Substring(2, 1);
         if (str == "V")
         {
             return MediaType.Video;
@@ -177,13 +177,13 @@ public class FfmpegComponents
     /// <summary>
     /// The first flag character is D for decoding and the second is E for encoding.
     /// </summary>
-    static bool ParseCodecDecoding(string codecData)
+    static bool ParseCodecDecoding(string flags)
     {
-        return codecData.Substring(0, 1) == "D";
+        return flags.Substring(0, 1) == "D";
     }
 
-    static bool ParseCodecEncoding(string codecData)
+    static bool ParseCodecEncoding(string flags)
     {
-        return codecData.Substring(1, 1) == "E";
+        return flags.Substring(1, 1) == "E";
     }
 }

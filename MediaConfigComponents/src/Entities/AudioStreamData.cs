@@ -23,17 +23,17 @@ internal class AudioStreamData : MediaStreamData
         this.ChannelLayout = channelLayout;
         
         this.Language = "Unknown";
-        var MediaTagData = tags.FirstOrDefault(t => t.Name.ToLower() == "language");
-        if (MediaTagData is not null)
+        var tag = tags.FirstOrDefault(t => t.Name.ToLower() == "language");
+        if (tag is not null)
         {
-            this.Language = MediaTagData.Value;
+            this.Language = tag.Value;
         }
 
         this.Title = null;
-        MediaTagData = tags.FirstOrDefault(t => t.Name.ToLower() == "title");
-        if (MediaTagData is not null)
+        tag = tags.FirstOrDefault(t => t.Name.ToLower() == "title");
+        if (tag is not null)
         {
-            this.Title = MediaTagData.Value;
+            this.Title = tag.Value;
         }
 
         this.SampleRate = sampleRate;
@@ -55,17 +55,17 @@ internal class AudioStreamData : MediaStreamData
     public override string GetTitle(List<MediaTagData> tags)
     {
         var language = "Unknown";
-        var MediaTagData = tags.FirstOrDefault(t => t.Name.ToLower() == "language");
-        if (MediaTagData is not null)
+        var tag = tags.FirstOrDefault(t => t.Name.ToLower() == "language");
+        if (tag is not null)
         {
-            language = MediaTagData.Value;
+            language = tag.Value;
         }
 
         string? title = null;
-        MediaTagData = tags.FirstOrDefault(t => t.Name.ToLower() == "title");
-        if (MediaTagData is not null)
+        tag = tags.FirstOrDefault(t => t.Name.ToLower() == "title");
+        if (tag is not null)
         {
-            title = MediaTagData.Value;
+            title = tag.Value;
         }
 
         return $"Stream #{Index}: {Type} {(title is not null ? title : string.Empty)} [{language}] ({Codec}, {SampleRate}, {ChannelLayout}, {BitRate})";

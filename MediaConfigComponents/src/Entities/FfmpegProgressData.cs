@@ -90,18 +90,18 @@ public class FfmpegProgressData
         }
 
         // A key that is the last token on the line gives its attached value, or null without one.
-        var sizeParts = source.Substring(attributeIndex).Split(' ');
-        var value = sizeParts[0].Trim();
+        var parts = source.Substring(attributeIndex).Split(' ');
+        var value = parts[0].Trim();
         if (value.Length > name.Length + 1)
         {
             return value.Substring(name.Length + 1);
         }
 
-        for (int i = 1; i < sizeParts.Length; i++)
+        for (int i = 1; i < parts.Length; i++)
         {
-            if (!string.IsNullOrEmpty(sizeParts[i]))
+            if (!string.IsNullOrEmpty(parts[i]))
             {
-                return sizeParts[i];
+                return parts[i];
             }
         }
 
@@ -111,8 +111,8 @@ public class FfmpegProgressData
     int? ExtractNumber(string str)
     {
         // Keeps digits, dots, minus signs and spaces, e.g. "1024kB" gives 1024.
-        var strippedIEnumerable = str.ToArray().Where(c => IsNumeric(c));
-        var digits = new string(strippedIEnumerable.ToArray())
+        var numericChars = str.ToArray().Where(c => IsNumeric(c));
+        var digits = new string(numericChars.ToArray())
             .Split((char[]?)null, StringSplitOptions.RemoveEmptyEntries);
 
         if (digits != null)
@@ -128,8 +128,8 @@ public class FfmpegProgressData
     string? ExtractChars(string str)
     {
         // The letters that are left form the unit, e.g. "kB".
-        var strippedIEnumerable = str.ToArray().Where(c => !IsNumeric(c)); 
-        var chars = new string(strippedIEnumerable.ToArray())
+        var unitChars = str.ToArray().Where(c => !IsNumeric(c)); 
+        var chars = new string(unitChars.ToArray())
             .Split((char[]?)null, StringSplitOptions.RemoveEmptyEntries);
 
         return string.Join(string.Empty, chars);

@@ -15,18 +15,18 @@ internal class SubtitleStreamData : MediaStreamData
     public SubtitleStreamData(int index, string codec, string bitRate, List<MediaTagData> tags, JToken info) : base(MediaType.Subtitle, index, codec, bitRate, tags, info)
     {
         this.Title = null;
-        var MediaTagData = tags.FirstOrDefault(t => t.Name == "title");
-        if (MediaTagData is not null)
+        var tag = tags.FirstOrDefault(t => t.Name == "title");
+        if (tag is not null)
         {
-            this.Title = MediaTagData.Value;
+            this.Title = tag.Value;
         }
 
         // Defaults to "Unknown" so the title always shows a language in brackets.
         this.Language = "Unknown";
-        MediaTagData = tags.FirstOrDefault(t => t.Name == "language");
-        if (MediaTagData is not null)
+        tag = tags.FirstOrDefault(t => t.Name == "language");
+        if (tag is not null)
         {
-            this.Language = MediaTagData.Value;
+            this.Language = tag.Value;
         }
     }
 

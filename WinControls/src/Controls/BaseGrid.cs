@@ -222,12 +222,12 @@ namespace WinControls.Controls
                 return;
             _grid.SelectionChanged -= OnIndexChanged;
 
-            var firstVissbaleCell =
+            var firstVisibleCell =
                 _grid.Rows[index].Cells.Cast<DataGridViewCell>()
                     .FirstOrDefault(cell => cell.Visible == true);
             // Setting CurrentCell moves the focus rectangle and scroll position; a row whose cells
             // are all hidden gives null, which clears the current cell.
-            _grid.CurrentCell = firstVissbaleCell;
+            _grid.CurrentCell = firstVisibleCell;
             
             _grid.Rows[index].Selected = true;
             _grid.SelectionChanged += OnIndexChanged;

@@ -85,7 +85,7 @@ namespace WinControls.Controls
         /// state is recorded, and later draws return true until the state changes, which resets the
         /// record so the next draw paints again.
         /// </summary>
-        private bool ExessiveCall(DrawItemEventArgs e)
+        private bool ExcessiveCall(DrawItemEventArgs e)
         {
             if(e.Index != 0)
                 return false;

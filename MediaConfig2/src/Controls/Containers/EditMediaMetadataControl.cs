@@ -189,20 +189,20 @@ namespace MediaConfig2.Controls.Containers {
         /// ToDictionary throw.
         /// </summary>
         public static List<EditedMediaTagData> GetDifference(List<EditedMediaTagData> original, List<EditedMediaTagData> latest) {
-            List<EditedMediaTagData> chnaged = new List<EditedMediaTagData>();
+            List<EditedMediaTagData> changed = new List<EditedMediaTagData>();
             var originalTags = original.ToDictionary(i => i.OriginalName);
             var latestTags = latest.ToDictionary(i => i.OriginalName);
             foreach (string key in latestTags.Keys) {
                 if(!originalTags.ContainsKey(key))
-                    chnaged.Add(latestTags[key]);
+                    changed.Add(latestTags[key]);
                 else if(latestTags[key].Value != originalTags[key].Value)
-                    chnaged.Add(latestTags[key]);
+                    changed.Add(latestTags[key]);
             }
             foreach (string key in originalTags.Keys) {
                 if(!latestTags.ContainsKey(key))
-                    chnaged.Add(new EditedMediaTagData(originalTags[key].OriginalName, originalTags[key].Name, originalTags[key].Value, true));
+                    changed.Add(new EditedMediaTagData(originalTags[key].OriginalName, originalTags[key].Name, originalTags[key].Value, true));
             }
-            return chnaged;
+            return changed;
         }
 
         protected override void Dispose(bool disposing) {

@@ -97,9 +97,9 @@ namespace MediaConfig2.Controls.Containers
                 // Assumes the name is followed by a space; a row holding only a name gives -1 and
                 // Substring throws.
                 var index = formatData.IndexOf(" ");
-                var codecName = formatData.Substring(0, index);
-                var codecDescription = formatData.Substring(index).Trim();
-                _data.Add(new MuxersGrid.GridData(codecName, codecDescription));
+                var muxerName = formatData.Substring(0, index);
+                var muxerDescription = formatData.Substring(index).Trim();
+                _data.Add(new MuxersGrid.GridData(muxerName, muxerDescription));
             }
 
             Reload();

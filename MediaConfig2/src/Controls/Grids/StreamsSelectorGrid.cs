@@ -297,41 +297,41 @@ namespace MediaConfig2.Controls.Grids
         {
             if (!SelectedId.HasValue) return;
 
-            int snappedId = SelectedId.Value;
+            int selectedRowId = SelectedId.Value;
             int? otherId = null;
 
             // Finds the row directly above the selection; none if it is already first.
             foreach (int rowId in RowIds)
             {
-                if (rowId == snappedId) break;
+                if (rowId == selectedRowId) break;
                 otherId = rowId;
             }
 
             if (!otherId.HasValue) return;
 
             MediaStreamData other = _mediaStreams[otherId.Value];
-            MediaStreamData snapped = _mediaStreams[snappedId];
+            MediaStreamData current = _mediaStreams[selectedRowId];
 
             // Moves only swap with a neighbour of the same stream type, keeping types grouped.
-            if (other.Type != snapped.Type)
+            if (other.Type != current.Type)
             {
                 return;
             }
 
             // Conversion and metadata marker are carried over because rebuilt rows otherwise reset
             // them to empty.
-            string convert = (string) GetCellValue(snappedId, (int)Column.ConvertTo);
-            Bitmap metadata = (Bitmap) GetCellValue(snappedId, (int)Column.Metadata);
+            string convert = (string) GetCellValue(selectedRowId, (int)Column.ConvertTo);
+            Bitmap metadata = (Bitmap) GetCellValue(selectedRowId, (int)Column.Metadata);
             
-            List<CellData> cells = GenerateCellData(snapped, convert, metadata);
-            RowData newRow = new RowData(snappedId, cells);
+            List<CellData> cells = GenerateCellData(current, convert, metadata);
+            RowData newRow = new RowData(selectedRowId, cells);
 
             // Handler unhooked so delete and reinsert fire one StreamEdited at the end, not
             // several.
             _grid.CellValueChanged -= OnCellValueChanged;
-            DeleteRow(snappedId);
+            DeleteRow(selectedRowId);
             InsertRowBefore(otherId.Value, newRow);
-            SetRowSelected(snappedId);
+            SetRowSelected(selectedRowId);
             _grid.CellValueChanged += OnCellValueChanged;
             
             EventBroker.Fire(_scopeId, EventType.StreamEdited, new EventArgsBase(GetData()));

@@ -19,9 +19,9 @@ namespace MediaConfig2.UiComponents.Caches
             Load();
         }
 
-        public bool Contains(string codecId)
+        public bool Contains(string containerId)
         {
-            return _containersById.ContainsKey(codecId);
+            return _containersById.ContainsKey(containerId);
         }
 
         /// <summary>

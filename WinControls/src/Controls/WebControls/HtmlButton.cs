@@ -18,14 +18,14 @@ namespace WinControls.Controls.WebControls
     {
       base.OnLoad(e);
       // The container's 160x40 size is only the default until LoadData resizes it.
-      this.LoadHtml("<!DOCTYPE html><meta charset='utf-8'><meta http-equiv='X-UA-Compatible' content='IE=edge' /><meta name='viewport' content='width=device-width'><body><div id=\"container\" style=\"position: absolute; left: 0px; top: 0px; width: 160px; height: 40px;\"><a id='link' href=\"#\" onclick=\"aaa();\">Click</a></div></body>");
+      this.LoadHtml("<!DOCTYPE html><meta charset='utf-8'><meta http-equiv='X-UA-Compatible' content='IE=edge' /><meta name='viewport' content='width=device-width'><body><div id=\"container\" style=\"position: absolute; left: 0px; top: 0px; width: 160px; height: 40px;\"><a id='link' href=\"#\" onclick=\"onLinkClick();\">Click</a></div></body>");
     }
 
     protected override string GenerateScript()
     {
-      // loadData sets the link text and container size; aaa sends 'click' through
+      // loadData sets the link text and container size; onLinkClick sends 'click' through
       // Globals.callback, which reaches OnCallbackHandler.
-      return "function loadData(text, width, height) {try {document.body.querySelector('#link').innerText = text;document.body.querySelector('#container').style['width'] = width + 'px';document.body.querySelector('#container').style['height'] = height + 'px';}catch(e) {alert(e);}}function aaa() {/*window.external.Test('Test');*/Globals.callback('click');/*try {alert(document.body.outerHTML)}catch(err) {alert(err);}*/}";
+      return "function loadData(text, width, height) {try {document.body.querySelector('#link').innerText = text;document.body.querySelector('#container').style['width'] = width + 'px';document.body.querySelector('#container').style['height'] = height + 'px';}catch(e) {alert(e);}}function onLinkClick() {/*window.external.Test('Test');*/Globals.callback('click');/*try {alert(document.body.outerHTML)}catch(err) {alert(err);}*/}";
     }
 
     protected override string GenerateCss()

@@ -248,11 +248,11 @@ namespace WinControls.Controls.WebControls
     /// </summary>
     public class MyScriptObject
     {
-        private readonly WebControl _form;
+        private readonly WebControl _control;
 
-        public MyScriptObject(WebControl form)
+        public MyScriptObject(WebControl control)
         {
-            _form = form;
+            _control = control;
         }
 
         public void Test(string message)
@@ -287,7 +287,7 @@ namespace WinControls.Controls.WebControls
                 MessageBox.Show(e.ToString(), "Unexpected exception");
             }
 
-            _form.OnCallbackHandler(eventName, arguments);
+            _control.OnCallbackHandler(eventName, arguments);
         }
     }
 }

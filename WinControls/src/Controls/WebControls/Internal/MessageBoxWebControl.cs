@@ -57,16 +57,16 @@ namespace WinControls.Controls.WebControls.Internal
             var script = "";
             script += "function onResize()";
             script += "{";
-            script += "var contwiner = document.getElementById('scrollable');";
-            script += "if (contwiner)";
+            script += "var scrollable = document.getElementById('scrollable');";
+            script += "if (scrollable)";
             script += "{";
             // The height left over for the scroll area is 87 pixels less than the window, which is
             // the space taken by title and footer.
-            script += "contwiner.style.height = (window.innerHeight - 87) + 'px';";
-            script += "var diff = window.innerWidth - contwiner.offsetWidth - 40;";
+            script += "scrollable.style.height = (window.innerHeight - 87) + 'px';";
+            script += "var diff = window.innerWidth - scrollable.offsetWidth - 40;";
             // When the area is wider than the window less 40 pixels, long words break anywhere so
             // no horizontal scrollbar appears.
-            script += "contwiner.style.wordBreak = ((diff < 0) ? 'break-all' : 'normal');";
+            script += "scrollable.style.wordBreak = ((diff < 0) ? 'break-all' : 'normal');";
             script += "}";
             script += "}";
             script += "function loadData(title, description, date)";
