@@ -2,7 +2,6 @@ using MediaConfigComponents.Entities;
 using static MediaConfig2.Controls.Grids.MetadataGrid;
 using static WinControls.Components.EventBroker;
 
-using EventArgs = WinControls.Components.EventArgsBase;
 
 
 using WinControls.Controls;
@@ -90,7 +89,7 @@ namespace MediaConfig2.Controls.Containers {
         /// stored list. An empty difference removes the key, so the dictionary only holds entries
         /// with pending changes.
         /// </summary>
-        private void OnMetadataChanged(object sender, EventArgs e) {
+        private void OnMetadataChanged(object sender, WinControls.Components.EventArgsBase e) {
 
             List<EditedMediaTagData> data = metadataGrid1.GetData();
             int streamIndex = _shownStreamIndex;
