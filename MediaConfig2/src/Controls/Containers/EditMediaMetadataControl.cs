@@ -3,7 +3,6 @@ using static MediaConfig2.Controls.Grids.MetadataGrid;
 using static WinControls.Components.EventBroker;
 
 
-
 using WinControls.Controls;
 
 namespace MediaConfig2.Controls.Containers {
